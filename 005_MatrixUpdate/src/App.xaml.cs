@@ -1,0 +1,11 @@
+using System.Windows;
+
+namespace MatrixUpdate
+{
+    /// <summary>
+    /// App: opens MainWindow.
+    /// </summary>
+    public partial class App : Application
+    {
+    }
+}
