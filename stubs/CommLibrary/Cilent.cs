@@ -67,8 +67,16 @@ namespace CommLibrary
                 while ((n = stream.Read(buf, 0, buf.Length)) > 0)
                 {
                     onByteReceive h = ReceiveByteEvent;
-                    if (h != null)
-                        h(index, addr, buf, n, EventArgs.Empty);
+                    try
+                    {
+                        if (h != null)
+                            h(index, addr, buf, n, EventArgs.Empty);
+                    }
+                    catch (Exception e)
+                    {
+                        // A handler's fault does not end the link.
+                        System.Diagnostics.Debug.WriteLine(e.ToString());
+                    }
                 }
             }
             catch (Exception) { }
