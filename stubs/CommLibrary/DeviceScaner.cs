@@ -21,8 +21,8 @@ namespace CommLibrary
         public event onDeviceStopScan onUDPStopScanEvent;
         public event onDeviceScanChanged onScanChangedEvent;
 
-        public const int ScanPort = 5000;
-        public const int ScanTimeMs = 2000;
+        private const int ScanPort = 5000;
+        private const int ScanTimeMs = 2000;
         private static readonly byte[] probe = { 0x01, 0x20, 0x03, 0x00, 0x0D, 0xFF, 0xFF, 0xFF, 0xFF, 0x00, 0x03, 0x6C, 0x40 };
 
         /// <summary>

@@ -201,7 +201,7 @@ namespace CommLibrary
         /// <summary>
         /// Firmware goes out in segments of this many bytes.
         /// </summary>
-        public const int SegmentLength = 1024;
+        private const int SegmentLength = 1024;
 
         public static long FileLength(string path)
         {
