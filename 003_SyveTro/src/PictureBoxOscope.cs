@@ -266,4 +266,72 @@ namespace SyveTro {
 			Refresh();
 		}
 	}
+
+	/// <summary>
+	/// Chart frame: Boxer is the whole control, Curve the plot area inside the label margins.
+	/// Subclasses draw the grid into lineImage once (while ReLine is set) and the curve over a copy.
+	/// </summary>
+	public class PictureBoxOscope : PictureBox {
+		protected float ylMin = -1f, ylMax = 1f, yStep = 1f;
+		protected float yrMin = -1f, yrMax = 1f;
+		protected float axisMin = 0f, axisMax = 1f, axisAv = 1f;
+		protected bool ylEn, yrEn, xEn = true, boder;
+		protected string ylUnit, yrUnit, axisUnit;
+		protected Rectangle curve;
+		protected Bitmap lineImage;
+		protected Bitmap backImage;
+		protected int TextWidth = 40;
+		protected int TextHeigh = 20;
+		/// <summary>
+		/// Set when the grid must be drawn again; every range, unit or switch setter sets it.
+		/// </summary>
+		public bool ReLine;
+		public Rectangle Boxer;
+
+		public Rectangle Curve { get { return curve; } }
+		public float YLMin { get { return ylMin; } set { ylMin = value; ReLine = true; } }
+		public float YLMax { get { return ylMax; } set { ylMax = value; ReLine = true; } }
+		public float YStep { get { return yStep; } set { yStep = value; ReLine = true; } }
+		public float YRMin { get { return yrMin; } set { yrMin = value; ReLine = true; } }
+		public float YRMax { get { return yrMax; } set { yrMax = value; ReLine = true; } }
+		public float AxisMin { get { return axisMin; } set { axisMin = value; ReLine = true; } }
+		public float AxisMax { get { return axisMax; } set { axisMax = value; ReLine = true; } }
+		public float AxisAv { get { return axisAv; } set { axisAv = value; ReLine = true; } }
+		public string YLUnit { get { return ylUnit; } set { ylUnit = value; ReLine = true; } }
+		public string YRUnit { get { return yrUnit; } set { yrUnit = value; ReLine = true; } }
+		public string AxisUnit { get { return axisUnit; } set { axisUnit = value; ReLine = true; } }
+		public bool Boder { get { return boder; } set { boder = value; ReLine = true; } }
+		// The scale switches change the margins, so they lay out Curve again.
+		public bool YLEn { get { return ylEn; } set { ylEn = value; SetCurve(); } }
+		public bool YREn { get { return yrEn; } set { yrEn = value; SetCurve(); } }
+		public bool XEn { get { return xEn; } set { xEn = value; SetCurve(); } }
+
+		public PictureBoxOscope() {
+			this.BackColor = UserColor.BackDefault;
+		}
+
+		/// <summary>
+		/// Places the chart at p with size s; ReDraw moves and sizes the control to it.
+		/// </summary>
+		public void Set(Point p, Size s) {
+			Boxer = new Rectangle(p, s);
+			SetCurve();
+		}
+
+		/// <summary>
+		/// The left and right margins hold the scales (TextWidth plus 5 px of tick), the bottom the
+		/// axis labels; a side without a scale keeps 5 px.
+		/// </summary>
+		protected void SetCurve() {
+			ReLine = true;
+			if( Boxer.Width <= 0 || Boxer.Height <= 0 ) return;
+			int left = ylEn ? TextWidth + 5 : 5;
+			int right = yrEn ? TextWidth + 5 : 5;
+			int top = TextHeigh / 2;
+			int bottom = TextHeigh;
+			curve = new Rectangle(left, top,
+				System.Math.Max(1, Boxer.Width - left - right),
+				System.Math.Max(1, Boxer.Height - top - bottom));
+		}
+	}
 }
