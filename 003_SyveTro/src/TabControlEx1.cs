@@ -57,16 +57,17 @@ namespace SyveTro
             Pen pen = new Pen(selected ? headSelectedBorderColor : borderColor, 1f);
             g.DrawRectangle(pen, r.X, r.Y, r.Width - 1, r.Height - 1);
             pen.Dispose();
-            // Headers on the left or right are taller than wide; their text runs vertically.
-            StringFormat sf = new StringFormat();
-            sf.Alignment = StringAlignment.Center;
-            sf.LineAlignment = StringAlignment.Center;
-            if (r.Height > r.Width)
-                sf.FormatFlags = StringFormatFlags.DirectionVertical;
+            // Headers on the left or right are taller than wide; their text is turned a quarter,
+            // as LabelAngle turns its text.
+            string text = TabPages[e.Index].Text;
+            SizeF sz = g.MeasureString(text, Font);
             SolidBrush fore = new SolidBrush(selected ? Color.White : Color.LightGray);
-            g.DrawString(TabPages[e.Index].Text, Font, fore, r, sf);
+            g.TranslateTransform(r.X + r.Width * 0.5f, r.Y + r.Height * 0.5f);
+            if (r.Height > r.Width)
+                g.RotateTransform(270);
+            g.DrawString(text, Font, fore, sz.Width * -0.5f, sz.Height * -0.5f);
+            g.ResetTransform();
             fore.Dispose();
-            sf.Dispose();
             base.OnDrawItem(e);
         }
     }
