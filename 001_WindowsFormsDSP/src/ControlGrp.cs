@@ -409,6 +409,13 @@ namespace WindowsFormsDSP
                 return new Complex(1.0);
             }
         }
+        public static Complex Zero
+        {
+            get
+            {
+                return new Complex(0.0);
+            }
+        }
     }
     /// <summary>
     /// Corner points of the main drawing area, in pixel coordinates.

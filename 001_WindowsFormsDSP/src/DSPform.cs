@@ -105,7 +105,19 @@ namespace WindowsFormsDSP
 
         Low_Pass1st,
 
-        HighPass1st
+        HighPass1st,
+
+        // Other names the filters use for the codes above; the DEQ all-pass (RE) carries a gain.
+        AllPass = All_Pass,
+        LowPass = Low_Pass,
+        PK = Peaking,
+        RE = All_Pass,
+        LP = Low_Pass,
+        HP = HighPass,
+        BL = BandStop,
+        BP = BandPass,
+        BT = LowShelving,
+        TR = HighShelving
     }
 
     /// <summary>
@@ -190,7 +202,8 @@ namespace WindowsFormsDSP
     {
         Gain=0,
         GainBypass,
-        GainMultFlag
+        GainMultFlag,
+        GainBasic = Gain
     }
 
     public enum RegisterName : int

@@ -2,9 +2,6 @@ using System;
 using System.Windows.Forms;
 using static System.Math;
 using System.Collections.Generic;
-using PUSherial;
-using CUTSdk;
-using CUTO;
 using System.Linq;
 
 namespace WindowsFormsDSP

@@ -1,8 +1,5 @@
 using System;
 using System.Text;
-using Dpam_Protocol;
-using DSP_Control;
-using DPAM_2;
 
 namespace WindowsFormsDSP
 {
@@ -666,9 +663,7 @@ namespace WindowsFormsDSP
                         DspAlgorithm.CalcAB(filter, 48000);
                         double[] a = filter.ABdsp_.a;
                         double[] b = filter.ABdsp_.b;
-                        // These lookups pass the filter index, not chn + 1, as the channel
-                        // argument.
-                        int addr = funcList.FindAddr(FuncName.FRmsLimiterAPEQ, index);
+                        addr = funcList.FindAddr(FuncName.FRmsLimiterAPEQ, chn + 1);
                         if (addr >= 0 && addr < 1024)
                         {
                             addr += index * 5;
@@ -678,7 +673,7 @@ namespace WindowsFormsDSP
                             SetParameter(addr + 3, -a[1]);
                             SetParameter(addr + 4, -a[2]);
                         }
-                        addr = funcList.FindAddr(FuncName.FRmsLimiterBPEQ, index);
+                        addr = funcList.FindAddr(FuncName.FRmsLimiterBPEQ, chn + 1);
                         if (addr < 0 || addr >= 1024)
                         {
                             continue;

@@ -36,6 +36,10 @@ namespace WindowsFormsDSP
         protected float gain_max = 6;
         protected float delay_max;
         protected bool enReDraw = true;
+        /// <summary>
+        /// Receives the changes: the product, or in a group page the group of linked devices.
+        /// </summary>
+        protected virtual ProductInterface Device { get { return product; } }
         public FormPEQ()
         {
             _init();
@@ -112,14 +116,14 @@ namespace WindowsFormsDSP
             // These defaults are reset before GetSame runs, so an override of GetSame sees them
             // and can replace them.
             isOutPara = false;
-            SampleRate = product.SampleRate;
-            var paraArea = product.ParaArea;
+            SampleRate = product == null ? SampleRate : product.SampleRate;
+            var paraArea = product?.ParaArea;
             modePara = paraArea == null ? null : paraArea.modePara;
             gain_max = 6;
             GetSame();
             // Link buttons only exist for these two sources, and each one shows only when chmax
             // reaches its channel.
-            if (MsgSource == MsgSource.IntMidPEQ || MsgSource == MsgSource.OutPutPEQ)
+            if ((MsgSource == MsgSource.IntMidPEQ || MsgSource == MsgSource.OutPutPEQ) && product != null)
             {
                 btnLink1.Visible = chmax >= 2;
                 btnLink2.Visible = chmax >= 2;
@@ -562,7 +566,7 @@ namespace WindowsFormsDSP
             if (es != EventSource.First_) panelAv__.Value = val;
             if (es != EventSource.Second) panelFadr.Value = val;
             ReDraw();
-            product.UpdataGain(dest, 0, chan, GainOp.OpGain_);
+            Device.UpdataGain(dest, 0, chan, GainOp.OpGain_);
             // Changes are rebroadcast to the other views unless es is the enum's zero value.
             // BeginInvoke keeps the UI thread from waiting on listeners.
             if (es != 0)
@@ -589,7 +593,7 @@ namespace WindowsFormsDSP
             if (es != EventSource.First_) panelDelS.Value = val;
             if (es != EventSource.Second) panelDelM.Value = val;
             ReDraw();
-            product.UpdataGain(dest, 0, chan, GainOp.OpDelay);
+            Device.UpdataGain(dest, 0, chan, GainOp.OpDelay);
             if (es != 0)
             {
                 var tvf = new TwoValueMessage<int, float>(chan, val);
@@ -610,7 +614,7 @@ namespace WindowsFormsDSP
             // even when the value is unchanged.
             ei.gain.mute = (byte)val;
             UpdataBtnMute();
-            product.UpdataGain(dest, 0, chan, GainOp.OpMute_);
+            Device.UpdataGain(dest, 0, chan, GainOp.OpMute_);
             if (es != 0)
             {
                 var tvf = new TwoValueMessage<int, float>(chan, val);
@@ -629,7 +633,7 @@ namespace WindowsFormsDSP
             }
             ei.gain.phase = (byte)(val);
             UpdataBtnPhase();
-            product.UpdataGain(dest, 0, chan, GainOp.OpPhase);
+            Device.UpdataGain(dest, 0, chan, GainOp.OpPhase);
             if (es != 0)
             {
                 var tvf = new TwoValueMessage<int, float>(chan, val);
@@ -647,7 +651,7 @@ namespace WindowsFormsDSP
             }
             ei.gain.latency = (byte)(val);
             UpdataBtnLatency();
-            product.UpdataGain(dest, 0, chan, GainOp.OpLatency);
+            Device.UpdataGain(dest, 0, chan, GainOp.OpLatency);
             if (es != 0)
             {
                 var tvf = new OneValueMessage<int>(chan);
@@ -669,7 +673,7 @@ namespace WindowsFormsDSP
             // for 1.
             sumWave.Bypass = !(val == 0);
             UpdataBtnBypass();
-            product.UpdataGain(dest, 0, chan, GainOp.OpBypass);
+            Device.UpdataGain(dest, 0, chan, GainOp.OpBypass);
             ReDraw();
             if (es != 0)
             {
@@ -783,16 +787,16 @@ namespace WindowsFormsDSP
 
             ParaUpdata();
             SentWaveChan(0);
-            product.UpdataGain(dest, 0, chan, GainOp.OpAll__);
+            Device.UpdataGain(dest, 0, chan, GainOp.OpAll__);
             // TimeIndex doubles as the loop counter that pushes every filter button to the device.
             // It is reset to -1 afterwards, so a paste always leaves no band selected.
             TimeIndex = 0;
             while (TimeIndex < panelFilter.CountBt)
             {
-                product.UpdataFilter(dest, 0, chan, TimeIndex);
+                Device.UpdataFilter(dest, 0, chan, TimeIndex);
                 ++TimeIndex;
             }
-            product.UpdataFir(dest, 0, chan, 1);
+            Device.UpdataFir(dest, 0, chan, 1);
             // Output channels also rebroadcast mute, since the pasted gain block can change it.
             if (isOutPara)
             {
@@ -823,10 +827,10 @@ namespace WindowsFormsDSP
             TimeIndex = 0;
             while (TimeIndex < panelFilter.CountBt)
             {
-                product.UpdataFilter(dest, 0, chan, TimeIndex);
+                Device.UpdataFilter(dest, 0, chan, TimeIndex);
                 ++TimeIndex;
             }
-            product.UpdataFir(dest, 0, chan, 1);
+            Device.UpdataFir(dest, 0, chan, 1);
             TimeIndex = -1;
         }
         protected void UpdataGain()

@@ -7,9 +7,7 @@ using System.Windows.Forms;
 using WindowsFormsDSP.UserMessage;
 using System.Threading;
 using SyveTro;
-using DPAM_SDK.DSP;
 using WindowsFormsDSP.Communication;
-using WindowsFormsDSP.Compents;
 
 
 namespace WindowsFormsDSP

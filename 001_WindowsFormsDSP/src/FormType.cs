@@ -80,10 +80,17 @@ namespace WindowsFormsDSP
                 dt.DoubleClick += DeviceType_DoubleClick;
                 this.flowLayoutPanel.Controls.Add(dt);
             }           
+            foreach (string name in Group)
+            {
+                DeviceType dt = new DeviceType();
+                dt.Text = name;
+                dt.DoubleClick += Group_DoubleClick;
+                this.flowLayoutPanel.Controls.Add(dt);
+            }
         }
         private void CreateDspd(string dsp, string amp)
         {
-            string scanKey = DspAndDeviceName.GetScanKey(dsp, amp);
+            string[] scanKey = DspAndDeviceName.GetScanKey(dsp, amp);
             string[] names = PresetFilesDspd.GetPresetFileNames(scanKey);
             string errorMsg = null;
             if (names == null || names.Length == 0)
@@ -155,6 +162,8 @@ namespace WindowsFormsDSP
             // A name matching neither entry leaves Type at its default.
             if (name == Group[0]) pb.Type = GroupBase.GroupType.Intput;
             if (name == Group[1]) pb.Type = GroupBase.GroupType.Output;
+            // The default template holds the output parts only.
+            if (pb.Type == GroupBase.GroupType.Output) pb.CreatDefaultPara();
             pb.Ident = name + " " + GroupBase.Count;
             OneValueMessage<GroupBase> message = new OneValueMessage<GroupBase>(pb);
             MessageEvent?.Invoke(new P2P(MsgSource.Type), MSG_TYPE.M_WORK_ADD, message);

@@ -128,7 +128,7 @@ namespace WindowsFormsDSP
         /// <param name="un"></param>
         /// <param name="ch">从1开始</param>
         /// <returns> 找不到返回-1</returns>
-        public int FindAddr(FuncName un, int ch)
+        public int FindAddr(FuncName un, int ch = 0)
 		{
 			FuncRecord record = Find(un, ch);
 			if (record == null)

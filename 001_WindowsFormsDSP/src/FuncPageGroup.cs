@@ -1,4 +1,3 @@
-using DPAM_SDK.Model;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;

@@ -299,13 +299,13 @@ namespace WindowsFormsDSP
                                     FirDescribe fd_src = pre_src.FdArry[FeIndex];
                                     fd.Set(fd_src);
                                 }
-                                else if (FeIndex < pre_src.CountFt) //Contour
+                                else if (FeIndex < pre_src.CountFD + 1) //Contour
                                 {
                                     FilterLFContour cur = pre.Contour;
                                     FilterLFContour cur_src = pre_src.Contour;
                                     cur.Set(cur_src);
                                 }
-                                else if (FeIndex < pre_src.CountFt + 1) //Factor
+                                else if (FeIndex < pre_src.CountFD + 2) //Factor
                                 {
                                     FilterZoomFactor fa = pre.Factor;
                                     FilterZoomFactor fa_src = pre_src.Factor;

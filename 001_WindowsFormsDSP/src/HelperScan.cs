@@ -49,9 +49,9 @@ namespace WindowsFormsDSP
         }
         void ScanNetwork()
         {
-            // Network scan is a broadcast to port 8002 sent twice, each send with short pauses
-            // around it.
-            string ad = "255.255.255.255:8002";
+            // Network scan to port 8002 of the settings' ScanAddress (a broadcast by default),
+            // sent twice, each send with short pauses around it.
+            string ad = Properties.Settings.Default.ScanAddress + ":8002";
 
             Thread.Sleep(5);
             PackDspd.NewPackScanID(helper.Address, ad);

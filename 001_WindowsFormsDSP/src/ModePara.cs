@@ -194,10 +194,10 @@ namespace WindowsFormsDSP
 
             MixerAB fora = ms.mixer as MixerAB;
             MixerAB mixer1 = this.mixer as MixerAB;
-            Para.MixerNM forn = ms.mixer as Para.MixerNM;
-            Para.MixerNM mixern = this.mixer as Para.MixerNM;
+            MixerNM forn = ms.mixer as MixerNM;
+            MixerNM mixern = this.mixer as MixerNM;
             MixerRoute mixerr = this.mixer as MixerRoute;
-            Para.MixerRoute formn = ms.mixer as Para.MixerRoute;
+            MixerRoute formn = ms.mixer as MixerRoute;
             // Values are copied only when both mixers are the same one of these three kinds. Any
             // other pairing leaves the mixer untouched and just reports both types.
             if (fora != null && mixer1 != null)

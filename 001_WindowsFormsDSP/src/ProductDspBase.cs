@@ -1,16 +1,8 @@
-using DSP;
-using DSP.BASE;
-using DSP.WindowsFormsDSP.PluginNS;
-using DSP.WindowsFormsDSP.PluginNS.PassEntryNS;
-using DSP.WindowsFormsDSP.PluginNS.PEQEntryNS;
 using SyveTro;
 using DPAM_SDK;
-using LogHelper;
 using System;
 using System.Runtime.CompilerServices;
 using System.Xml;
-using WindowsFormsDSP.Entry;
-using WindowsFormsDSP.HCAP;
 using static System.Windows.Forms.VisualStyles.VisualStyleElement;
 
 namespace WindowsFormsDSP
@@ -42,7 +34,7 @@ namespace WindowsFormsDSP
         public Byte remotePower = 1;
         public Byte StatusMute = 0;
         public Byte remoteMute = 0;
-        public DSP.BASE.ChannelLimit[] limits;
+        public ChannelLimit[] limits;
 
         protected string schmemode;
 

@@ -83,7 +83,7 @@ namespace SyveTro
             set { av = value; ShowValue(); }
         }
 
-        public void SetMaxMin(float max, float min, float step)
+        public void SetMaxMin(float max, float min, float step = 0)
         {
             Max = max;
             Min = min;

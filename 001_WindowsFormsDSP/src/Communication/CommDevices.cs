@@ -102,7 +102,9 @@ public class CommDevices
             {
                 if(ver.NetworkInterfaceType==NetworkInterfaceType.Ethernet
                 ||ver.NetworkInterfaceType==NetworkInterfaceType.Wireless80211
-                ||ver.NetworkInterfaceType==NetworkInterfaceType.GigabitEthernet)
+                ||ver.NetworkInterfaceType==NetworkInterfaceType.GigabitEthernet
+                // The loopback card only when the scan is pointed at this machine.
+                ||(ver.NetworkInterfaceType==NetworkInterfaceType.Loopback && Config.Default.ScanAddress.StartsWith("127.")))
                 {
                     foreach(var adapterInfo in ver.GetIPProperties().UnicastAddresses)      // UnicastIPAddressInformationCollection
                     {

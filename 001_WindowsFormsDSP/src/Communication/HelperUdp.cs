@@ -216,7 +216,7 @@ namespace WindowsFormsDSP.Communication
                 bool sc = false;
                 try
                 {
-                    Monitor.TryEnter(lockQueue, 500, ref sc);
+                    System.Threading.Monitor.TryEnter(lockQueue, 500, ref sc);
                     if (sc && Queue != null)
                     {
                         foreach (var pl in Queue)
@@ -229,7 +229,7 @@ namespace WindowsFormsDSP.Communication
                 }
                 finally
                 {
-                    if (sc) Monitor.Exit(lockQueue);
+                    if (sc) System.Threading.Monitor.Exit(lockQueue);
                 }
             }
             catch (Exception ex)

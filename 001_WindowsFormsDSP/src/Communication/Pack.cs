@@ -255,7 +255,17 @@ namespace WindowsFormsDSP.Communication
             {
             case Part.FIXED_COMMON_ORDER:
             case Part.FIXED_COMMON_BIG:
+                break;
             case Part.FIXED_DSPD:
+                // A device stand-in answers each order from its product's data.
+                ProductDspd dspd = product as ProductDspd;
+                if (dspd == null)
+                    break;
+                respPart = new Part { ID = dspd.id, Fixed = sendPart.Fixed, Resp = true, UID = sendPart.UID };
+                foreach (Order order in sendPart.Orders)
+                {
+                    respPart.Orders.Add(PackDspd.AskOrder(dspd, order, ref message));
+                }
                 break;
             }
         }
@@ -379,8 +389,15 @@ namespace WindowsFormsDSP.Communication
                     if ((product != null) )
                     {
                         long mac = 0;
-                        if(!(String.IsNullOrEmpty(remoteIp)))
-                            HelperUdp.GetMACCFromIP(remoteIp.Substring(0, remoteIp.IndexOf(':')), ref mac);
+                        try
+                        {
+                            if(!(String.IsNullOrEmpty(remoteIp)))
+                                HelperUdp.GetMACCFromIP(remoteIp.Substring(0, remoteIp.IndexOf(':')), ref mac);
+                        }
+                        catch (DllNotFoundException)
+                        {
+                            // No Iphlpapi/Ws2_32 (Mono on Linux): the device is added without its MAC.
+                        }
 
                         product.EntityState = EntityState.Remote;
                         product.id = respPart.ID;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using DPASendCommLib;
 using WindowsFormsDSP.UserMessage;
 
 namespace WindowsFormsDSP.Communication
@@ -121,6 +120,9 @@ namespace WindowsFormsDSP.Communication
                     {
                         if (list[i].name == newpack.name)
                         {
+                            // A waiter on the replaced pack sees it end.
+                            list[i].Error = PackError.ErrorStop;
+                            list[i].Status = PackStatus.EndResponse;
                             list.RemoveAt(i);
                             // Stepping back after RemoveAt makes sure the element that moved into
                             // slot i is checked too.
@@ -148,8 +150,8 @@ namespace WindowsFormsDSP.Communication
         }
 
         /// <summary>
-        /// Removes only the first pack with this name; AddPack never leaves two queued with one
-        /// name.
+        /// Removes only the first pack with this name, ending it as stopped; AddPack never leaves
+        /// two queued with one name.
         /// </summary>
         public void Remove(string str)
         {
@@ -162,13 +164,16 @@ namespace WindowsFormsDSP.Communication
                     if (p.name == str)
                     {
                         list.RemoveAt(i);
+                        p.Error = PackError.ErrorStop;
+                        p.Status = PackStatus.EndResponse;
                         return;
                     }
                 }
             }
         }
         /// <summary>
-        /// Drops every queued pack that belongs to this product, compared by reference.
+        /// Drops every queued pack that belongs to this product, compared by reference, ending each
+        /// as stopped.
         /// </summary>
         public void Remove(ProductBase prod)
         {
@@ -183,6 +188,8 @@ namespace WindowsFormsDSP.Communication
                     if ((object)p.product == (object)prod)
                     {
                         list.RemoveAt(i);
+                        p.Error = PackError.ErrorStop;
+                        p.Status = PackStatus.EndResponse;
                         i--;
                         count--;
                     }
@@ -215,6 +222,31 @@ namespace WindowsFormsDSP.Communication
                 else
                 {
                     res.Add(d);
+                }
+            }
+            res.Add(s[slen]);
+
+            return res.ToArray();
+        }
+
+        /// <summary>
+        /// Undoes DataAddReplace: inside the frame markers, 0x1B followed by b becomes b - 0x40.
+        /// </summary>
+        public static byte[] DataDelReplace(byte[] s)
+        {
+            if (s.Length < 2) return s;
+            List<byte> res = new List<byte>();
+            int slen = s.Length - 1;
+            res.Add(s[0]);
+            for (int i = 1; i < slen; i++)
+            {
+                if (s[i] == 0x1b && i + 1 < slen)
+                {
+                    res.Add((byte)(s[++i] - 0x40));
+                }
+                else
+                {
+                    res.Add(s[i]);
                 }
             }
             res.Add(s[slen]);

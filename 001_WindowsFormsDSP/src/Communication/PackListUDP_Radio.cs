@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using DPASendCommLib;
 using WindowsFormsDSP.UserMessage;
-using WindowsFormsDSP.Device;
-using WindowsFormsDSP.Forms;
 
 namespace WindowsFormsDSP.Communication
 {
@@ -31,6 +28,12 @@ namespace WindowsFormsDSP.Communication
             // Starts the idle timer; the thread exits about 30 s after the last activity once the
             // queue is empty.
             tick_action = TimeMs.Get();
+        }
+        /// <summary>
+        /// For PackListUDP, which runs its own sender thread.
+        /// </summary>
+        protected PackListUDP_Radio()
+        {
         }
         /// <summary>
         /// Searches the current pack first, then the sent list.
@@ -106,8 +109,7 @@ namespace WindowsFormsDSP.Communication
         }
 
         /// <summary>
-        /// Moves the due head of the queue into sending, but the send and log below act on the pack
-        /// field.
+        /// Moves the due head of the queue into sending as the current pack.
         /// </summary>
         public int SentPackFirst(int tick)
         {
@@ -121,6 +123,7 @@ namespace WindowsFormsDSP.Communication
 
                 p = list[0];
                 list.RemoveAt(0);
+                pack = p;
             }
 
             p.sendCnt++;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using static System.BitConverter;
-using DPAM;
 
 namespace WindowsFormsDSP.Communication
 {
@@ -23,6 +22,10 @@ namespace WindowsFormsDSP.Communication
         public string message;//解码时信息,包含问题         
         //为解码前的完整数据//UDP_
         public byte[] data;
+        // Fixed bytes that Decode accepts: 'N' and 'M' frames carry no ID, DSPD frames do.
+        public const byte FIXED_COMMON_ORDER = 0x4E;
+        public const byte FIXED_COMMON_BIG = 0x4D;
+        public const byte FIXED_DSPD = PackDspd.Fixed;
 
         //格式如下
         /*

@@ -1,6 +1,3 @@
-using WindowsFormsDSP.Forms;
-using WindowsFormsDSP.Command;
-
 namespace WindowsFormsDSP.Communication
 {
     /// <summary>

@@ -8,12 +8,14 @@ namespace WindowsFormsDSP.Communication
     public enum BuadRateDefine : int
     {
         /// <summary>
-        /// Values 1 to 3 are positions, not the rates themselves.
+        /// Values 1 to 4 are positions, not the rates themselves.
         /// </summary>
         None = 0,
         Rate19200,
         Rate115200,
-        Rate1500000
+        Rate1500000,
+        BUAD_921600,
+        BUAD_115200 = Rate115200
     }
 
     public enum OpCode : int
@@ -28,7 +30,8 @@ namespace WindowsFormsDSP.Communication
     public enum PackAdd : int
     {
         RelpData = 0,
-        DelePack
+        DelePack,
+        AddPack = RelpData
     }
 
     /// <summary>
@@ -39,6 +42,7 @@ namespace WindowsFormsDSP.Communication
     public enum PackError : int
     {
         None = 0,
+        ErrorNone = None,
         ErrorNoRes,
         ErrorTimeOver,
         ErrorLength,

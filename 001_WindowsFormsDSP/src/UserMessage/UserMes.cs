@@ -89,7 +89,9 @@ namespace WindowsFormsDSP.UserMessage
         PROD_INIT,
         PROD_LINE,
         PROD_PRESET,
-        SHOW_FIR_HN
+        SHOW_FIR_HN,
+        Logout,
+        SendBinData
     }
 
     /// <summary>

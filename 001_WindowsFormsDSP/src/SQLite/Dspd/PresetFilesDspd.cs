@@ -38,6 +38,11 @@ public class PresetFilesDspd : PresetFiles
     new Field(ColStop, "BOOLEAN")
 };
 
+static PresetFilesDspd()
+{
+    sql.CreateTable(TableName, Column);
+}
+
 
 
 /// <summary>
