@@ -42,13 +42,15 @@ namespace WindowsFormsDSP
             tabControlMain.TabPages.Add(tabPageWork);
 
             // The side windows stay child forms with their caption; their WndProc keeps them from
-            // being dragged.
+            // being dragged, and without a control box they cannot be closed.
             formScan = new FormScan();
             formScan.TopLevel = false;
+            formScan.ControlBox = false;
             formScan.Dock = DockStyle.Left;
             formScan.MessageEvent = MessageProcess;
             formType = new FormType();
             formType.TopLevel = false;
+            formType.ControlBox = false;
             formType.Dock = DockStyle.Right;
             formType.MessageEvent = MessageProcess;
 
@@ -131,7 +133,8 @@ namespace WindowsFormsDSP
                 tabControlMain.SelectedTab = prod.form.Parent as TabPage;
                 return;
             }
-            string name = prod.Alias == prod.AmpMode ? string.Format("{0}", prod.sn) : prod.Alias;
+            // The serial number, unless the device has an alias of its own.
+            string name = string.IsNullOrEmpty(prod.Alias) || prod.Alias == prod.AmpMode ? string.Format("{0}", prod.sn) : prod.Alias;
             TabPage page = NewPage(name);
             FormDSP f = new FormDSP(ref prod, page);
             prod.form = f;

@@ -141,6 +141,8 @@ namespace DspdDevice
         {
             ask.product = Device;
             ask.SetAskData(ask.sendPart);
+            if (ask.respPart == null)
+                return;
             for (int i = 0; i < ask.sendPart.Orders.Count; i++)
             {
                 Order order = ask.sendPart.Orders[i];
