@@ -57,6 +57,7 @@ namespace WindowsFormsDSP
             this.btnDebug = new SyveTro.ButtonCheck();
             this.toolTip = new System.Windows.Forms.ToolTip(this.components);
             this.comboBoxCheckUpdate = new System.Windows.Forms.ComboBox();
+            this.comboBoxLanguage = new System.Windows.Forms.ComboBox();
             ((System.ComponentModel.ISupportInitialize)(this.dataGridView1)).BeginInit();
             this.SuspendLayout();
             // 
@@ -292,6 +293,20 @@ namespace WindowsFormsDSP
             this.comboBoxCheckUpdate.Size = new System.Drawing.Size(121, 27);
             this.comboBoxCheckUpdate.TabIndex = 9;
             // 
+            // comboBoxLanguage
+            // 
+            this.comboBoxLanguage.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom
+            | System.Windows.Forms.AnchorStyles.Left)));
+            this.comboBoxLanguage.BackColor = System.Drawing.Color.FromArgb(28, 27, 23);
+            this.comboBoxLanguage.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.comboBoxLanguage.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+            this.comboBoxLanguage.Font = new System.Drawing.Font("宋体", 14.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+            this.comboBoxLanguage.ForeColor = System.Drawing.Color.White;
+            this.comboBoxLanguage.Location = new System.Drawing.Point(290, 329);
+            this.comboBoxLanguage.Name = "comboBoxLanguage";
+            this.comboBoxLanguage.Size = new System.Drawing.Size(100, 27);
+            this.comboBoxLanguage.TabIndex = 10;
+            // 
             // FormOptionDef
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
@@ -301,6 +316,7 @@ namespace WindowsFormsDSP
             this.panelBorder.BackColor = System.Drawing.Color.FromArgb(35, 47, 53);
             this.ClientSize = new System.Drawing.Size(784, 362);
             this.Controls.Add(this.comboBoxCheckUpdate);
+            this.Controls.Add(this.comboBoxLanguage);
             this.Controls.Add(this.checkBoxPreset);
             this.Controls.Add(this.btnDebug);
             this.Controls.Add(this.label);

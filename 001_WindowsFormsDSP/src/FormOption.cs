@@ -32,6 +32,10 @@ namespace WindowsFormsDSP
                 PublicVar.devices.Refresh();
             }
             btnDebug.Visible = false;
+            // The languages in LanguageArry's order; the handler goes on after the current one is shown.
+            comboBoxLanguage.Items.AddRange(PublicVar.LanguageArry);
+            comboBoxLanguage.SelectedIndex = Array.IndexOf(PublicVar.LanguageArry, PublicVar.Language);
+            comboBoxLanguage.SelectedIndexChanged += CbLanguage_SelectedIndexChanged;
             // ChangeLanguage also fills the grid, so this must run after the device list is
             // loaded.
             ChangeLanguage();

@@ -287,6 +287,17 @@ namespace WindowsFormsDSP
         #region 设备外观操作
         private void BtnDevice_MouseDown(object sender, MouseEventArgs e)
         {
+            // The items Menu_Click handles; its preset operations act on a device only.
+            EntityMouse = (DeviceEntity)sender;
+            rightmenu = new RightMenu();
+            string[] items = EntityMouse.Target is ProductDspBase
+                ? new string[] { Resource.OpImport, Resource.OpExport, Resource.OpStore, Resource.OpLoad, Resource.OpCopy, Resource.OpPaste, Resource.Delete }
+                : new string[] { Resource.Delete };
+            foreach (string text in items)
+            {
+                rightmenu.Add(text, Menu_Click);
+            }
+            rightmenu.Show(WorkBox, e.Location);
         }
 
         private void BtnDevice_Click(object sender, EventArgs e)
@@ -436,6 +447,11 @@ namespace WindowsFormsDSP
                     List<DeviceEntity> list = new List<DeviceEntity>();
 
                     list.Add(EntityMouse);
+                    DeleteDevice(list);
+                }
+                else
+                {
+                    DeleteDevice(WorkBox.ListBtn.FindAll(a => a.Select));
                 }
             }
         }
@@ -491,6 +507,18 @@ namespace WindowsFormsDSP
                     tabP.Dispose();
                 }
             }
+            foreach (DeviceEntity entity in listP)
+            {
+                // The main window closes the device's page; the scan list may add it again.
+                ProductDspBase prod = (ProductDspBase)entity.Target;
+                prod.Work = false;
+                MessageEvent?.Invoke(new P2P(MsgSource.WORK), MSG_TYPE.M_PRODUCT_DEL, new OneValueMessage<ProductBase>(prod));
+            }
+            foreach (DeviceEntity entity in list)
+            {
+                WorkBox.ListBtn.Remove(entity);
+            }
+            WorkBox.ReDraw();
             return;
         }
 

@@ -31,6 +31,12 @@ namespace WindowsFormsDSP.Communication
             string address = remote.ToString();
             HelperBase s = sh;
             if (s == null) return;
+            // A datagram that is no frame (frames start with 0x02) is the device's console text.
+            if (data[0] != 0x02 && !s.Slave)
+            {
+                s.MessageProcess(this.p, MSG_TYPE.M_DEBUG_STRING, new OneValueMessage<string>(address + " " + System.Text.Encoding.UTF8.GetString(data)));
+                return;
+            }
             if (s.Slave || address.Contains("8002") || address.Contains("21536"))
             {
                 data = DataDelReplace(data);
