@@ -323,7 +323,16 @@ namespace WindowsFormsDSP
                     }
                     break;
                 case MSG_TYPE.M_SCAN_SETTING:
+                    if ((msg as OneValueMessage<ProductBase>)?.value is ProductDspd setting)
+                    {
+                        new FormSetting(setting).Show(this);
+                    }
+                    break;
                 case MSG_TYPE.M_SCAN_CONSOLE:
+                    if (msg is OneValueMessage<ProductBase> console)
+                    {
+                        new FormConsole(console.value).Show(this);
+                    }
                     break;
             }
             return 0;
