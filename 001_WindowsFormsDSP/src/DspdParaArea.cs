@@ -276,7 +276,7 @@ namespace WindowsFormsDSP
                     int count_of_filter = funcList.FindUnit(FuncName.OutputPEQ, chan + 1);
                     Part.CountFt = count_of_filter;
                     // # HPL/LC
-                    Part.FtArryHL = new FilterHLCBass[2] { new FilterHLC1(0), new FilterHLC1(1) };
+                    Part.FtArryHL = new FilterHLC1[2] { new FilterHLC1(0), new FilterHLC1(1) };
 
                     // An RMS limiter is created if either RMS compressor block exists for this
                     // channel.

@@ -402,9 +402,9 @@ namespace WindowsFormsDSP
 
                     #region 输入、环境均衡器滤波器
                     case FuncCell.Filter:
-                        // The count cannot exceed the preallocated filter array; each IIR record
-                        // is a fixed 20 bytes.
-                        if (index > returnPara.FtArryIIR.Count()) { return null; }
+                        // A preallocated filter array caps the count (a new part has none); each
+                        // IIR record is a fixed 20 bytes.
+                        if (returnPara.FtArryIIR != null && index > returnPara.FtArryIIR.Count()) { return null; }
                         returnPara.CountFt = index;
                         for (int f = 0; f < index; f++)
                         {
@@ -515,7 +515,7 @@ namespace WindowsFormsDSP
                     case FuncCell.LimiterFilter:
                         OutPutPara opp3 = returnPara as OutPutPara;
                         if (opp3 == null) return null;
-                        if (index > opp3.FtArryRms.Count()) { return null; }
+                        if (opp3.FtArryRms != null && index > opp3.FtArryRms.Count()) { return null; }
                         opp3.CountFtRms = index;
                         for (int f = 0; f < index; f++)
                         {

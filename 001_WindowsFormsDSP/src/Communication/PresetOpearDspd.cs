@@ -52,7 +52,6 @@ namespace WindowsFormsDSP.Communication
                     opear &= ~ParaOpCode.PaCall;
                     opear &= ~ParaOpCode.PaName;
                     opear &= ~ParaOpCode.PCRead;
-                    opear &= ~ParaOpCode.PaExpt;
                     opear &= ~ParaOpCode.ImptPreset;
                 }
                 return false;

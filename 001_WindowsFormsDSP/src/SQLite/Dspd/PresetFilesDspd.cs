@@ -38,9 +38,84 @@ public class PresetFilesDspd : PresetFiles
     new Field(ColStop, "BOOLEAN")
 };
 
+/// <summary>
+/// Scheme of the default presets; every DSP-Lite amp has limits for it.
+/// </summary>
+private const string DefaultSchme = "2xSE+1xBTL";
+
 static PresetFilesDspd()
 {
     sql.CreateTable(TableName, Column);
+    // An empty table gets the default presets, so every listed model can be added offline.
+    long count = -1;
+    using(var rd = sql.ExecuteQuery("SELECT COUNT(*) FROM " + TableName))
+    {
+        if(rd != null && rd.Read())
+            count = rd.GetInt64(0);
+    }
+    if(count == 0)
+        InsertDefaults();
+}
+
+/// <summary>
+/// One preset per scan key of the model list, e.g. "DSPL_LiteModHV_2IN-3OUTM.preset": two
+/// inputs, three outputs with delay, PEQ and limiters, an NxM mixer, all at their defaults; the
+/// program and coefficient blocks stay empty.
+/// </summary>
+private static void InsertDefaults()
+{
+    var names = new List<string>();
+    foreach(string type in DspAndDeviceName.TypeList)
+    {
+        DspAndDeviceName.Distinguish(type, out string dsp, out string amp);
+        string[] key = DspAndDeviceName.GetScanKey(dsp, amp);
+        string name = key[0].TrimEnd('_') + key[1] + "2IN-3OUTM";
+        if(names.Contains(name))
+            continue;
+        names.Add(name);
+        DspdParaArea pa = new DspdParaArea();
+        pa.SetIdent();
+        pa.name1 = DspAndDeviceName.Combination(dsp, amp);
+        pa.name3 = name.Replace('_', ' ');
+        // Each block takes the next free parameter words.
+        ushort addr = 0;
+        Action<FuncName, int, ushort, int> add = (func, ch, unit, words) =>
+        {
+            pa.funcList.list.Add(new FuncRecord(func, ch, addr, unit));
+            addr += (ushort)words;
+        };
+        for(int ch = 1; ch <= 2; ch++)
+        {
+            add(FuncName.IntputGain, ch, 0, 1);
+            add(FuncName.IntputDelay, ch, 480, 1);
+            add(FuncName.IntputPEQ, ch, 5, 25);
+        }
+        for(int ch = 1; ch <= 3; ch++)
+        {
+            add(FuncName.OutputGain, ch, 0, 1);
+            add(FuncName.OutputDelay, ch, 480, 1);
+            add(FuncName.OutputPEQ, ch, 10, 50);
+            add(FuncName.PeakLimiterPower, ch, 0, 1);
+            add(FuncName.PeakLimiterPowerR, ch, 0, 1);
+            add(FuncName.PeakCompress, ch, 0, 40);
+            add(FuncName.RmsLimiterPower, ch, 0, 1);
+            add(FuncName.RmsLimiterPowerR, ch, 0, 1);
+            add(FuncName.RmsCompress0C, ch, 0, 40);
+        }
+        add(FuncName.MixerNxM, 0, 0, 6);
+        pa.InitFromAddrList();
+        pa.UpDataToArry();
+        PresetInsert(new PresetRecordDspd
+        {
+            FileName = name + ".preset",
+            FileContent = pa.arry,
+            CRCA = pa.crcArea,
+            CRCB = pa.crcProg,
+            CRCC = pa.crcPara,
+            CRCD = pa.crcMode,
+            SchmeMode = DefaultSchme
+        });
+    }
 }
 
 
