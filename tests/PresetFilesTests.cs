@@ -130,10 +130,13 @@ namespace Tests
             Assert.True(string.IsNullOrEmpty(back.ArryToData()));
             Assert.Equal(-6, back.modePara.OutPutPart[1].gain.gain);
 
-            // Preset, XML backup of the device.
-            new ImExportXml().Export(pd, dir + "d.xml");
-            ProductDspd copy = new ProductDspd();
-            Assert.Null(copy.Import(XmlDevice(dir + "d.xml")));
+            // Preset, XML backup of the device; the import makes the device type the file names.
+            ImExportXml ex = new ImExportXml();
+            ex.Export(pd, dir + "d.xml");
+            Assert.Contains(Resource.FileExported, ex.message);
+            XmlNode node = XmlDevice(dir + "d.xml");
+            ProductDspd copy = (ProductDspd)ObjectHelper.createObjectInstance(ImExportXml.ReadXmlNodeText(node, "DeviceType"));
+            Assert.Null(copy.Import(node));
             Assert.Equal(pd.paraArea.arry, copy.paraArry[0].arry);
             Assert.Equal(pd.paraArea.name3, copy.paraName[0]);
 

@@ -155,10 +155,9 @@ namespace WindowsFormsDSP
             fs.Close();
             fs.Dispose();
             message += string.Format("Preset {0}：{1}\n", Resource.FileExported, file);
-            // name and path are split at the last backslash, so path has no trailing separator
-            // here.
-            name = file.Substring(file.LastIndexOf("\\") + 1);
-            path = file.Substring(0, file.LastIndexOf("\\"));
+            // path has no trailing separator here.
+            name = Path.GetFileName(file);
+            path = Path.GetDirectoryName(file);
             //txt
             if (txt == null)
                 return;
@@ -269,8 +268,8 @@ namespace WindowsFormsDSP
             }
             message = string.Format("Schme {0}:{1}\n", Resource.FileImported, file);
             // The path is reset without a trailing separator, unlike the value passed in.
-            this.name = file.Substring(file.LastIndexOf("\\") + 1);
-            this.path = file.Substring(0, file.LastIndexOf("\\"));
+            this.name = Path.GetFileName(file);
+            this.path = Path.GetDirectoryName(file);
             return ImExResult.OK;
         }
         public void ExportSchme()
@@ -294,8 +293,8 @@ namespace WindowsFormsDSP
             fs.Close();
             fs.Dispose();
             message += string.Format("Schme {0}：{1}\n", Resource.FileExported, file);
-            name = file.Substring(file.LastIndexOf("\\") + 1);
-            path = file.Substring(0, file.LastIndexOf("\\"));
+            name = Path.GetFileName(file);
+            path = Path.GetDirectoryName(file);
             //txt
             if (txt == null)
                 return;
@@ -430,8 +429,8 @@ namespace WindowsFormsDSP
             fs.Close();
             fs.Dispose();
             message += string.Format("{0}:{1}\n", Resource.FileExported, file);
-            name = file.Substring(file.LastIndexOf("\\") + 1);
-            path = file.Substring(0, file.LastIndexOf("\\"));
+            name = Path.GetFileName(file);
+            path = Path.GetDirectoryName(file);
             //txt
             if (txt == null)
                 return;
@@ -520,8 +519,8 @@ namespace WindowsFormsDSP
             message = string.Format("{0}:{1}\n", Resource.FileImported, file);
             // On success name and path are taken from the chosen file, and path has no trailing
             // separator.
-            this.name = file.Substring(file.LastIndexOf("\\") + 1);
-            this.path = file.Substring(0, file.LastIndexOf("\\"));
+            this.name = Path.GetFileName(file);
+            this.path = Path.GetDirectoryName(file);
             return ImExResult.OK;
         }
         public ImExResult ImportEnvr(string path, string name)
@@ -612,8 +611,8 @@ namespace WindowsFormsDSP
             fs.Close();
             fs.Dispose();
             message += string.Format("{0}:{1}\n", Resource.FileExported, file);
-            name = file.Substring(file.LastIndexOf("\\") + 1);
-            path = file.Substring(0, file.LastIndexOf("\\"));
+            name = Path.GetFileName(file);
+            path = Path.GetDirectoryName(file);
             //txt
             if (txt == null)
                 return;
@@ -762,7 +761,7 @@ namespace WindowsFormsDSP
             fs.Dispose();
             message += string.Format("Text {0}:{1} envr.txt\n", Resource.FileExported, file);
             //设置当前路径
-            this.path = file.Substring(0, file.LastIndexOf("\\"));
+            this.path = Path.GetDirectoryName(file);
         }
 
         //DSPX
@@ -1034,8 +1033,8 @@ namespace WindowsFormsDSP
                 message = Resource.ExportCancel;
                 return;
             }
-            name = file.Substring(file.LastIndexOf("\\") + 1);
-            path = file.Substring(0, file.LastIndexOf("\\"));
+            name = Path.GetFileName(file);
+            path = Path.GetDirectoryName(file);
             //写文件
             List<string> list = new List<string>();
             bool flag = false;
@@ -1154,9 +1153,8 @@ namespace WindowsFormsDSP
             // message is replaced here after the read, so an exception text stored above does not
             // reach the caller.
             message = "文件已导入：" + file + "\n";
-            // name and path are split at the last backslash.
-            name = file.Substring(file.LastIndexOf("\\") + 1);
-            path = file.Substring(0, file.LastIndexOf("\\"));
+            name = Path.GetFileName(file);
+            path = Path.GetDirectoryName(file);
             return true;
         }
         /// <summary>
@@ -1183,8 +1181,8 @@ namespace WindowsFormsDSP
             fs.Close();
             fs.Dispose();
             message += "文件已导出：" + file + "\n";
-            name = file.Substring(file.LastIndexOf("\\") + 1);
-            path = file.Substring(0, file.LastIndexOf("\\"));
+            name = Path.GetFileName(file);
+            path = Path.GetDirectoryName(file);
         }
         /// <summary>
         /// 导出数据

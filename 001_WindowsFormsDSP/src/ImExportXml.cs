@@ -307,10 +307,8 @@ namespace WindowsFormsDSP
                 XMLDom.Save(filename);
                 message += string.Format("{0} {1}\n", TimeMs.Get(), Resource.FileWriteComplete);
                 message += string.Format("xml {0}：{1}\n", Resource.FileExported, filename);
-                // Splits on the last backslash; a file name with no backslash would make the path
-                // Substring throw, which the catch reports as a failed export.
-                name = filename.Substring(filename.LastIndexOf("\\") + 1);
-                path = filename.Substring(0, filename.LastIndexOf("\\"));
+                name = Path.GetFileName(filename);
+                path = Path.GetDirectoryName(filename);
             }
             catch
             {
@@ -333,8 +331,8 @@ namespace WindowsFormsDSP
                 XMLDom.Save(fileName);
                 message += string.Format("{0} {1}\n", TimeMs.Get(), Resource.FileWriteComplete);
                 message += string.Format("xml {0}：{1}\n", Resource.FileExported, fileName);
-                name = fileName.Substring(fileName.LastIndexOf("\\") + 1);
-                path = fileName.Substring(0, fileName.LastIndexOf("\\"));
+                name = Path.GetFileName(fileName);
+                path = Path.GetDirectoryName(fileName);
             }
             catch (Exception ex)
             {
@@ -393,8 +391,8 @@ namespace WindowsFormsDSP
                 message = Resource.ImportCancel;
                 return false;
             }
-            name = filename.Substring(filename.LastIndexOf("\\") + 1);
-            path = filename.Substring(0, filename.LastIndexOf("\\"));
+            name = Path.GetFileName(filename);
+            path = Path.GetDirectoryName(filename);
 
             try
             {

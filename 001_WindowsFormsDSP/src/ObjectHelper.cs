@@ -15,8 +15,7 @@ namespace WindowsFormsDSP
         public static object createObjectInstance(string objFullName)
         {
             string filePath = Assembly.GetExecutingAssembly().Location;
-            // Cuts the path at the last backslash to get the folder.
-            filePath = filePath.Substring(0, filePath.LastIndexOf('\\'));
+            filePath = Path.GetDirectoryName(filePath);
             System.IO.DirectoryInfo root = new DirectoryInfo(filePath);
             System.IO.FileInfo[] files = root.GetFiles("*.dll");
             Type type = Type.GetType(objFullName);
