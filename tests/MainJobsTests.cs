@@ -33,9 +33,10 @@ namespace Tests
             ProductDspd prod = new ProductDspd();
             prod.IdentModify("DSP-D", "DigiMod3004PFC4");
             prod.SnSet(30040001);
-            // A preset of one output and a mixer, as a preset's function list lays it out.
+            // A preset of one output with its EQ and a mixer, as a preset's function list lays it out.
             prod.paraArea.SetIdent();
             prod.paraArea.funcList.list.Add(new FuncRecord(FuncName.OutputGain, 1, 60, 0));
+            prod.paraArea.funcList.list.Add(new FuncRecord(FuncName.OutputPEQ, 1, 70, 8));
             prod.paraArea.funcList.list.Add(new FuncRecord(FuncName.MixerNxM, 0, 200, 0));
             prod.paraArea.InitFromAddrList();
             return prod;
