@@ -1134,6 +1134,9 @@ namespace WindowsFormsDSP
 
         public override int MessageProcess(P2P p, MSG_TYPE cmd, BaseMessage msg)
         {
+            // The pages post their changes from pool threads; a page whose handle is not created
+            // yet (a channel tab not shown) would draw there under Mono, so routing runs on the UI thread.
+            if (InvokeRequired) { return (int)Invoke(new UserBaseMsgEvent(MessageProcess), p, cmd, msg); }
             DestGrop dg = DestGrop.Router;
             List<FormBase> listForm = null;
             int result = 0;

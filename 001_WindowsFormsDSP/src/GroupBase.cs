@@ -209,9 +209,10 @@ namespace WindowsFormsDSP
                     int FeIndex = FtIndex - env_src.CountFt;
                     for (int chan2 = 0; chan2 < LinkDevice.chanNums; chan2++)
                     {
-                        EnvPara env = (EnvPara)para_all[chan2];
                         if ((dev.chanFlag & (1 << chan2)) != 0)
                         {
+                            // A device may have fewer channels than chanNums; only flagged ones are read.
+                            EnvPara env = (EnvPara)para_all[chan2];
                             if (FtIndex >= 0)
                             {
                                 if (FeIndex < 0)    //Ln
@@ -280,9 +281,9 @@ namespace WindowsFormsDSP
                     int FeIndex = FtIndex - pre_src.CountFt;
                     for (int chan2 = 0; chan2 < LinkDevice.chanNums; chan2++)
                     {
-                        OutPrePara pre = (OutPrePara)para_all[chan2];
                         if ((dev.chanFlag & (1 << chan2)) != 0)
                         {
+                            OutPrePara pre = (OutPrePara)para_all[chan2];
                             if (FtIndex >= 0)
                             {
                                 if (FeIndex < 0) // Ln
@@ -325,9 +326,9 @@ namespace WindowsFormsDSP
                 {
                     for (int chan2 = 0; chan2 < LinkDevice.chanNums; chan2++)
                     {
-                        OutPutPara put = (OutPutPara)para_all[chan2];
                         if ((dev.chanFlag & (1 << chan2)) != 0)
                         {
+                            OutPutPara put = (OutPutPara)para_all[chan2];
                             if (dest == DestGrop.OutMid)  //OutputGroup
                             {
                                 int FeIndex = FtIndex - put_src.CountFt;
