@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using Timer = System.Windows.Forms.Timer;
 using SyveTro;
 using WindowsFormsDSP;
 using WindowsFormsDSP.Communication;
@@ -42,19 +43,48 @@ namespace Tests
         public readonly FormDSP Page;
         readonly Form host;
 
-        public Rig(Action<ModePara> extra = null)
+        public Rig(Action<ModePara> extra = null) : this(null, extra)
+        {
+        }
+
+        /// <summary>
+        /// Hosts the page of dev, or of a new device on a LoopHelper when dev is null.
+        /// </summary>
+        public Rig(ProductDspd dev, Action<ModePara> extra = null)
+        {
+            Devices();
+            Dev = dev ?? Online(extra, out Loop);
+            host = new Form { Size = new System.Drawing.Size(1400, 900) };
+            TabControl tabs = new TabControl { Dock = DockStyle.Fill };
+            TabPage tab = new TabPage("D");
+            tabs.TabPages.Add(tab);
+            host.Controls.Add(tabs);
+            host.Show();
+            ProductDspBase prod = Dev;
+            Page = new FormDSP(ref prod, tab);
+            Dev.form = Page;
+            Page.MessageEvent = (p, c, m) => 0;
+            Page.Show();
+            Application.DoEvents();
+        }
+
+        public static void Devices()
         {
             if (PublicVar.devices == null)
             {
                 PublicVar.devices = new CommDevices();
                 PublicVar.devices.MessageEvent = (p, c, m) => 0;
             }
-            Loop = new LoopHelper("loop" + Interlocked.Increment(ref count));
-            PublicVar.devices.list.Add(Loop);
-            Dev = new ProductDspd { id = 1, io = Loop.Address, ip = "127.0.0.1" };
-            Dev.SnSet(30040001);
-            Dev.IdentModify("DSP-D", "DigiMod3004PFC4");
-            DspdParaArea area = Dev.paraArea;
+        }
+
+        static ProductDspd Online(Action<ModePara> extra, out LoopHelper loop)
+        {
+            loop = new LoopHelper("loop" + Interlocked.Increment(ref count));
+            PublicVar.devices.list.Add(loop);
+            ProductDspd dev = new ProductDspd { id = 1, io = loop.Address, ip = "127.0.0.1" };
+            dev.SnSet(30040001);
+            dev.IdentModify("DSP-D", "DigiMod3004PFC4");
+            DspdParaArea area = dev.paraArea;
             area.SetIdent();
             area.name3 = "DSP-D DM3004PFC4 2IN-3OUTM";
             List<FuncRecord> list = area.funcList.list;
@@ -73,22 +103,11 @@ namespace Tests
             }
             list.Add(new FuncRecord(FuncName.MixerNxM, 0, 200, 0));
             area.InitFromAddrList();
-            area.UpDataToParameter(Dev);
+            area.UpDataToParameter(dev);
             extra?.Invoke(area.modePara);
-            Dev.SchmeMode = "2xSE+1xBTL";
-            Dev.EntityState = EntityState.Remote;
-            host = new Form { Size = new System.Drawing.Size(1400, 900) };
-            TabControl tabs = new TabControl { Dock = DockStyle.Fill };
-            TabPage tab = new TabPage("D");
-            tabs.TabPages.Add(tab);
-            host.Controls.Add(tabs);
-            host.Show();
-            ProductDspBase prod = Dev;
-            Page = new FormDSP(ref prod, tab);
-            Dev.form = Page;
-            Page.MessageEvent = (p, c, m) => 0;
-            Page.Show();
-            Application.DoEvents();
+            dev.SchmeMode = "2xSE+1xBTL";
+            dev.EntityState = EntityState.Remote;
+            return dev;
         }
 
         public FuncPageGroup Group(string name)
@@ -119,9 +138,9 @@ namespace Tests
         /// <summary>
         /// The pages pass changes on through BeginInvoke; this runs the UI until they arrive.
         /// </summary>
-        public static void Pump(Func<bool> done)
+        public static void Pump(Func<bool> done, int ms = 3000)
         {
-            for (int i = 0; i < 300 && !done(); i++)
+            for (int i = 0; i < ms / 10 && !done(); i++)
             {
                 Application.DoEvents();
                 Thread.Sleep(10);
@@ -148,7 +167,7 @@ namespace Tests
 
         public void Dispose()
         {
-            PublicVar.devices.list.Remove(Loop);
+            if (Loop != null) PublicVar.devices.list.Remove(Loop);
             host.Dispose();
         }
     }
@@ -213,6 +232,62 @@ namespace Tests
                 MixerNM nm = (MixerNM)r.Dev.paraArea.modePara.mixer;
                 Assert.Equal(-12f, nm.mixer[3].gain);
                 r.Frame("MixerNxM[3]");
+            }
+        }
+
+        [Fact]
+        public void PresetStoreAndLoadRoundTripWithTheStandIn()
+        {
+            // The stand-in on its own loopback address, so it meets no other run's port 8002.
+            Assert.True(DspdDevice.Program.Start("127.0.0.78", 8002));
+            Rig.Devices();
+            HelperUdp udp = new HelperUdp(HardwareEnum.Win32_NetworkAdapter, "test", "127.0.0.1", "255.0.0.0");
+            udp.MessageEvent = PublicVar.devices.MessageProcess;
+            Assert.True(udp.Start());
+            PublicVar.devices.list.Add(udp);
+            // The preset database holds no program for the stand-in's preset, so each load warns.
+            Timer closer = new Timer { Interval = 100 };
+            closer.Tick += (s, e) =>
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f is MessageBoxEx || f.GetType().Name == "MessageBoxForm").ToArray())
+                    box.BeginInvoke(new MethodInvoker(box.Close));
+            };
+            closer.Start();
+            try
+            {
+                ProductDspd d = new ProductDspd { id = 1, io = udp.Address, ip = "127.0.0.78:8002", EntityState = EntityState.Remote };
+                d.MessageProcess(new P2P(MsgSource.Main), MSG_TYPE.PROD_INIT, null);
+                Rig.Pump(() => d.IsInited && d.BusyCount == 0, 20000);
+                Assert.Equal(3, d.paraArea.modePara.CountOutPut);
+                using (Rig r = new Rig(d))
+                {
+                    PictureBoxFaderGain fader = Rig.Field<List<PictureBoxFaderGain>>(r.Group("groupGain__").form, "faders").Single(f => f.Group == (int)DestGrop.OutMid && f.Chan == 1);
+                    fader.ValueChange(fader.Group, fader.Chan, fader.Code, -6f);
+                    FuncPageGroup presets = r.Group("groupPreset");
+                    ((TabControl)presets.page.Parent).SelectedTab = presets.page;
+                    Button[] buttons = Rig.Field<Button[]>(presets.form, "buttons");
+                    // Slot s, operation k (load, store, import, export) is button s * 8 + k.
+                    Action<int, int> press = (slot, op) =>
+                    {
+                        buttons[slot * 8 + op].PerformClick();
+                        Thread job = Rig.Field<Thread>(r.Page, "thread");
+                        Rig.Pump(() => !job.IsAlive, 20000);
+                    };
+                    press(2, 1);
+                    press(1, 0);
+                    Assert.Equal(1, d.state.preset);
+                    Assert.Equal(0f, d.paraArea.modePara.OutPutPart[1].gain.gain);
+                    press(2, 0);
+                    Assert.Equal(2, d.state.preset);
+                    Assert.Equal(-6f, d.paraArea.modePara.OutPutPart[1].gain.gain);
+                }
+            }
+            finally
+            {
+                closer.Dispose();
+                PublicVar.devices.list.Remove(udp);
+                udp.Stop();
+                DspdDevice.Program.Stop();
             }
         }
 

@@ -8,8 +8,13 @@ namespace WindowsFormsDSP
 {
     public class Converter
     {
-        [DllImport("kernel32.dll", EntryPoint = "RtlZeroMemory")]
-        private static extern void ZeroMemory(IntPtr dest, IntPtr size);
+        /// <summary>
+        /// Zeroes unmanaged memory from managed code: kernel32's RtlZeroMemory is not there under Mono.
+        /// </summary>
+        private static void ZeroMemory(IntPtr dest, IntPtr size)
+        {
+            Marshal.Copy(new byte[(int)size], 0, dest, (int)size);
+        }
 
         /// <summary>
         /// Copies a struct into a new array of exactly Marshal.SizeOf bytes; the unmanaged buffer
