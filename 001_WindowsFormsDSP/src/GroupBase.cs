@@ -23,7 +23,8 @@ namespace WindowsFormsDSP
         public MsgSource MsgSource;
         public float DelayMax = 0;
         public List<LinkDevice> link = new List<LinkDevice>();
-        public List<ChanPara> chanParas;
+        // Empty until a template is made (an input group has none), so the part getters find nothing.
+        public List<ChanPara> chanParas = new List<ChanPara>();
         public FormGroup form;
         public UserBaseMsgEvent MessageEvent;//重新绑定 
         /// <summary>
