@@ -280,6 +280,7 @@ namespace Tests
                     press(2, 0);
                     Assert.Equal(2, d.state.preset);
                     Assert.Equal(-6f, d.paraArea.modePara.OutPutPart[1].gain.gain);
+                    Assert.Equal(System.Drawing.Color.LimeGreen, Rig.Field<Label[]>(presets.form, "labelName")[2].ForeColor);
                 }
             }
             finally
