@@ -36,8 +36,7 @@ namespace WindowsFormsDSP
             // The buffer is zeroed before copying, so when buf is shorter than len the missing
             // trailing fields read as zero instead of leftover memory.
             IntPtr buffer = Marshal.AllocHGlobal(len);
-            // Zeroed from managed code: RtlZeroMemory (kernel32) is not there under Mono.
-            Marshal.Copy(new byte[len], 0, buffer, len);
+            ZeroMemory(buffer, (IntPtr)len);
             Marshal.Copy(buf, 0, buffer, Math.Min(buf.Length, len));
             object rtn = Marshal.PtrToStructure(buffer, type);
             Marshal.FreeHGlobal(buffer);
