@@ -198,7 +198,7 @@ namespace Tests
         }
 
         [Fact]
-        public void MuteAVAsksForTheOtherStateOfItsChannel()
+        public void MuteAVTurnsOverAndReportsItsChannel()
         {
             ClickMute m = new ClickMute();
             var got = new List<Tuple<int, bool>>();
@@ -209,9 +209,8 @@ namespace Tests
                 m.Chan = 2;
                 m.ClickAt(56, 290);
                 Assert.Equal(Tuple.Create(2, true), got.Single());
-                // The meter changes only when told, as the program's message loop does.
-                Assert.False(m.Mute);
-                m.Mute = true;
+                // The meter turns itself over: the device page does not mirror the source channel.
+                Assert.True(m.Mute);
                 m.ClickAt(56, 290);
                 Assert.Equal(Tuple.Create(2, false), got.Last());
                 // Clicks on the bars, or with the button hidden, ask for nothing.

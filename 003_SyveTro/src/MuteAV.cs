@@ -7,7 +7,7 @@ namespace SyveTro
 {
     /// <summary>
     /// Output meter: a current bar and a voltage bar over a mute button. A click on the button
-    /// asks for the opposite state through StatusChanged; Mute itself changes only when set.
+    /// turns Mute over and reports the new state through StatusChanged.
     /// </summary>
     public class MuteAV : UserControl
     {
@@ -165,8 +165,12 @@ namespace SyveTro
         protected override void OnMouseClick(MouseEventArgs e)
         {
             base.OnMouseClick(e);
-            if (muteVisible && e.Button == MouseButtons.Left && MuteRect.Contains(e.Location) && StatusChanged != null)
-                StatusChanged(Chan, !mute);
+            // The page mirrors a general-page mute to the linked channels only, not back to this one.
+            if (muteVisible && e.Button == MouseButtons.Left && MuteRect.Contains(e.Location))
+            {
+                Mute = !mute;
+                StatusChanged?.Invoke(Chan, mute);
+            }
         }
     }
 }
