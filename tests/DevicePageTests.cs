@@ -245,14 +245,6 @@ namespace Tests
             udp.MessageEvent = PublicVar.devices.MessageProcess;
             Assert.True(udp.Start());
             PublicVar.devices.list.Add(udp);
-            // The preset database holds no program for the stand-in's preset, so each load warns.
-            Timer closer = new Timer { Interval = 100 };
-            closer.Tick += (s, e) =>
-            {
-                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f is MessageBoxEx || f.GetType().Name == "MessageBoxForm").ToArray())
-                    box.BeginInvoke(new MethodInvoker(box.Close));
-            };
-            closer.Start();
             try
             {
                 ProductDspd d = new ProductDspd { id = 1, io = udp.Address, ip = "127.0.0.78:8002", EntityState = EntityState.Remote };
@@ -285,7 +277,6 @@ namespace Tests
             }
             finally
             {
-                closer.Dispose();
                 PublicVar.devices.list.Remove(udp);
                 udp.Stop();
                 DspdDevice.Program.Stop();
