@@ -32,10 +32,10 @@ namespace DspdDevice
             int port = args.Length > 1 ? int.Parse(args[1]) : 8002;
             if (!Start(address, port))
             {
-                Console.WriteLine("DspdDevice: cannot bind {0}:{1}", address, port);
+                System.Console.WriteLine("DspdDevice: cannot bind {0}:{1}", address, port);
                 return 1;
             }
-            Console.WriteLine("DspdDevice: {0} sn {1} on {2}:{3}", Device.Ident1, Device.sn, address, port);
+            System.Console.WriteLine("DspdDevice: {0} sn {1} on {2}:{3}", Device.Ident1, Device.sn, address, port);
             Thread.Sleep(Timeout.Infinite);
             return 0;
         }
@@ -79,7 +79,7 @@ namespace DspdDevice
             }
             string message = "";
             PackDspd.AskOrder(device, new Order { opCode = (byte)OpCode.Writ, opAddr = PackDspd.AddrCall_, nums = 2, data = new byte[2] }, ref message);
-            Console.Write(message);
+            System.Console.Write(message);
             return device;
         }
 
@@ -122,6 +122,12 @@ namespace DspdDevice
         /// </summary>
         static int MessageProcess(P2P p, MSG_TYPE cmd, BaseMessage msg)
         {
+            string text = (msg as OneValueMessage<string>)?.value;
+            if (cmd == MSG_TYPE.M_DEBUG_STRING && text != null)
+            {
+                ConsoleAnswer(text.Substring(0, text.IndexOf(' ')), text.Substring(text.IndexOf(' ') + 1).Trim());
+                return 0;
+            }
             Pack ask = (msg as OneValueMessage<Pack>)?.value;
             if (cmd == MSG_TYPE.M_PACK && ask != null && ask.sendPart.Orders.Count > 0)
             {
@@ -131,6 +137,19 @@ namespace DspdDevice
                 }
             }
             return 0;
+        }
+
+        /// <summary>
+        /// A console command (a line of CmdList.Commend) is answered with one line of text:
+        /// StateRead with the device's serial and active preset, the others with OK.
+        /// </summary>
+        static void ConsoleAnswer(string asker, string command)
+        {
+            string answer = command.StartsWith("StateRead")
+                ? string.Format("StateRead sn {0} preset {1}\n", Device.sn, Device.state.preset)
+                : command + " OK\n";
+            helper.Send(System.Text.Encoding.UTF8.GetBytes(answer), asker);
+            System.Console.Write("{0} console: {1}", asker, answer);
         }
 
         /// <summary>
@@ -153,7 +172,7 @@ namespace DspdDevice
                 }
             }
             helper.Send(PackList.DataAddReplace(Encode(ask.respPart)), ask.remoteIp);
-            Console.Write("{0} UID {1:X8}\n{2}", ask.remoteIp, ask.sendPart.UID, ask.message);
+            System.Console.Write("{0} UID {1:X8}\n{2}", ask.remoteIp, ask.sendPart.UID, ask.message);
         }
 
         /// <summary>

@@ -31,8 +31,9 @@ namespace WindowsFormsDSP.Communication
             string address = remote.ToString();
             HelperBase s = sh;
             if (s == null) return;
-            // A datagram that is no frame (frames start with 0x02) is the device's console text.
-            if (data[0] != 0x02 && !s.Slave)
+            // A datagram that is no frame (frames start with 0x02) is console text: the device's
+            // answer, or on a stand-in (Slave) the console's command.
+            if (data[0] != 0x02)
             {
                 s.MessageProcess(this.p, MSG_TYPE.M_DEBUG_STRING, new OneValueMessage<string>(address + " " + System.Text.Encoding.UTF8.GetString(data)));
                 return;
