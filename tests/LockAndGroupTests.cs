@@ -89,35 +89,68 @@ namespace Tests
             Assert.True(ExportLocked("wrong", "secret"));
         }
 
+        /// <summary>
+        /// Drags the tile of a onto the tile of b on the workspace canvas.
+        /// </summary>
+        static void Drop(PictureBoxWork box, object a, object b)
+        {
+            System.Drawing.Point from = box.ListBtn.Find(x => x.Target == a).Rect.Location + new System.Drawing.Size(5, 5);
+            System.Drawing.Point to = box.ListBtn.Find(x => x.Target == b).Rect.Location + new System.Drawing.Size(5, 5);
+            Rig.Call(box, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, from.X, from.Y, 0));
+            Rig.Call(box, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, to.X, to.Y, 0));
+            Rig.Call(box, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, to.X, to.Y, 0));
+        }
+
         [Fact]
-        public void GroupEqChangeReachesEveryLinkedChannel()
+        public void DevicesDroppedOnAGroupTakeItsEqUntilTheBindingIsCleared()
         {
             using (Rig a = new Rig())
             using (Rig b = new Rig())
+            using (Rig c = new Rig(m => m.OutPutPart[0].CountFt = 10))
             using (Form host = new Form { Size = new System.Drawing.Size(1400, 900) })
             {
                 GroupBase g = new GroupBase { Type = GroupBase.GroupType.Output, Ident = "G" };
                 g.CreatDefaultPara();
-                g.link.Add(new LinkDevice { prod = a.Dev, chanFlag = 0x3 });
-                g.link.Add(new LinkDevice { prod = b.Dev, chanFlag = 0x4 });
                 TabControl tabs = new TabControl { Dock = DockStyle.Fill };
+                TabPageWork work = new TabPageWork();
                 TabPage tab = new TabPage("G");
+                tabs.TabPages.Add(work);
                 tabs.TabPages.Add(tab);
                 host.Controls.Add(tabs);
                 host.Show();
+                work.MessageProcess(null, MSG_TYPE.M_WORK_ADD, new OneValueMessage<ProductDspBase>(a.Dev));
+                work.MessageProcess(null, MSG_TYPE.M_WORK_ADD, new OneValueMessage<ProductDspBase>(b.Dev));
+                work.MessageProcess(null, MSG_TYPE.M_WORK_ADD, new OneValueMessage<ProductDspBase>(c.Dev));
+                work.MessageProcess(null, MSG_TYPE.M_WORK_ADD, new OneValueMessage<GroupBase>(g));
+                PictureBoxWork box = Rig.Field<PictureBoxWork>(work, "WorkBox");
+                Drop(box, a.Dev, g);
+                Drop(box, b.Dev, g);
+                Drop(box, b.Dev, g);
+                using (Timer t = new Timer { Interval = 50 })
+                {
+                    t.Tick += (o, e) => Application.OpenForms.OfType<MessageBoxEx>().FirstOrDefault()?.Close();
+                    t.Start();
+                    Drop(box, c.Dev, g);
+                }
+                Assert.Equal(new[] { 7u, 7u }, g.link.Select(l => l.chanFlag));
+                Assert.Null(g.pre);
+                Assert.Equal(8, g.put.CountFt);
+
                 FormGroup page = new FormGroup(ref g, tab);
                 g.form = page;
                 page.Show();
                 FormBase eq = (FormBase)Rig.Call(page, "PageForm", MsgSource.OutPutPEQ);
-                Rig.Call(eq, "ButtonFilter_Click", 2);
+                Rig.Call(eq, "ButtonFilter_Click", 7);
                 Rig.Field<SyveTro.PanelBtnUion>(eq, "panelFreq").ValueChange(200, 3150f);
-                OutPutPara[] oa = a.Dev.paraArea.modePara.OutPutPart, ob = b.Dev.paraArea.modePara.OutPutPart;
-                Assert.Equal(new[] { 3150f, 3150f, 3150f }, new[] { oa[0].FtArryIIR[2].f0, oa[1].FtArryIIR[2].f0, ob[2].FtArryIIR[2].f0 });
-                Assert.NotEqual(3150f, oa[2].FtArryIIR[2].f0);
-                Assert.NotEqual(3150f, ob[0].FtArryIIR[2].f0);
-                a.Frame("CH1.OutputPEQ[2]");
-                a.Frame("CH2.OutputPEQ[2]");
-                b.Frame("CH3.OutputPEQ[2]");
+                OutPutPara[] all = a.Dev.paraArea.modePara.OutPutPart.Concat(b.Dev.paraArea.modePara.OutPutPart).ToArray();
+                Assert.All(all, o => Assert.Equal(3150f, o.FtArryIIR[7].f0));
+                a.Frame("CH1.OutputPEQ[7]");
+                b.Frame("CH3.OutputPEQ[7]");
+
+                Rig.Call(work, "BtnDevice_MouseDown", box.ListBtn.Find(x => x.Target == g), new MouseEventArgs(MouseButtons.Right, 1, 0, 0, 0));
+                Rig.Call(work, "Menu_Click", new ToolStripMenuItem(Resource.ClearBinding), EventArgs.Empty);
+                Rig.Field<SyveTro.PanelBtnUion>(eq, "panelFreq").ValueChange(200, 1000f);
+                Assert.All(all, o => Assert.Equal(3150f, o.FtArryIIR[7].f0));
             }
         }
     }

@@ -9,13 +9,17 @@ namespace WindowsFormsDSP
     /// <summary>
     /// 工作区: the devices and groups as tiles in rows, coloured by their status. A click selects a
     /// tile (Ctrl adds to the selection); right-click and double-click hand the tile's
-    /// DeviceEntity to UserRightClick and UserDoubleClick.
+    /// DeviceEntity to UserRightClick and UserDoubleClick, and a tile dragged onto another goes
+    /// to UserDrop with the tile under it.
     /// </summary>
     public class PictureBoxWork : PictureBox
     {
         public delegate void MouseHandler(object sender, MouseEventArgs e);
         public MouseHandler UserRightClick;
         public MouseHandler UserDoubleClick;
+        public delegate void DropHandler(DeviceEntity source, DeviceEntity target);
+        public DropHandler UserDrop;
+        private DeviceEntity dragged;
         public List<DeviceEntity> ListBtn = new List<DeviceEntity>();
 
         private static readonly Size Tile = new Size(180, 60);
@@ -127,12 +131,33 @@ namespace WindowsFormsDSP
                     else if (!add)
                         d.Select = false;
                 }
+                dragged = dev;
                 Invalidate();
             }
             else if (e.Button == MouseButtons.Right && dev != null)
             {
                 UserRightClick?.Invoke(dev, e);
             }
+        }
+
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            base.OnMouseMove(e);
+            if (dragged != null && e.Button == MouseButtons.Left && !dragged.Rect.Contains(e.Location))
+                dragged.Moved = true;
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            base.OnMouseUp(e);
+            DeviceEntity source = dragged;
+            dragged = null;
+            if (source == null || !source.Moved)
+                return;
+            source.Moved = false;
+            DeviceEntity target = Hit(e.Location);
+            if (target != null && target != source)
+                UserDrop?.Invoke(source, target);
         }
 
         protected override void OnMouseDoubleClick(MouseEventArgs e)

@@ -31,6 +31,7 @@ namespace WindowsFormsDSP
             WorkBox.Margin = new System.Windows.Forms.Padding(0);
             WorkBox.UserRightClick = new PictureBoxWork.MouseHandler(this.BtnDevice_MouseDown);
             WorkBox.UserDoubleClick = new PictureBoxWork.MouseHandler(this.BtnDevice_DoubleClick);
+            WorkBox.UserDrop = new PictureBoxWork.DropHandler(this.Device_DropGroup);
 
             WorkBox.KeyDown += WorkBox_KeyDown;
             this.Controls.Add(WorkBox);
@@ -292,7 +293,7 @@ namespace WindowsFormsDSP
             rightmenu = new RightMenu();
             string[] items = EntityMouse.Target is ProductDspBase
                 ? new string[] { Resource.OpImport, Resource.OpExport, Resource.OpStore, Resource.OpLoad, Resource.OpCopy, Resource.OpPaste, Resource.Delete }
-                : new string[] { Resource.Delete };
+                : new string[] { Resource.ClearBinding, Resource.Delete };
             foreach (string text in items)
             {
                 rightmenu.Add(text, Menu_Click);
@@ -347,7 +348,7 @@ namespace WindowsFormsDSP
             // current Resource language.
             if (item.Text == Resource.ClearBinding)
             {
-
+                ((GroupBase)EntityMouse.Target).link.Clear();
             }
             else if (item.Text == Resource.OpImport)
             {
@@ -498,14 +499,7 @@ namespace WindowsFormsDSP
             {
                 // Each group settings form lives in its own tab page; the form is disposed first
                 // and then that page is taken out of the workspace control and disposed.
-                Form f = (entity.Target as GroupBase).form;
-                if (f != null && !f.IsDisposed)
-                {
-                    TabPage tabP = f.Parent as TabPage;
-                    f.Dispose();
-                    this.Parent.Controls.Remove(tabP);
-                    tabP.Dispose();
-                }
+                CloseGroupPage(entity.Target as GroupBase);
             }
             foreach (DeviceEntity entity in listP)
             {
@@ -520,6 +514,48 @@ namespace WindowsFormsDSP
             }
             WorkBox.ReDraw();
             return;
+        }
+
+        private void CloseGroupPage(GroupBase group)
+        {
+            Form f = group.form;
+            if (f != null && !f.IsDisposed)
+            {
+                TabPage tabP = f.Parent as TabPage;
+                f.Dispose();
+                this.Parent.Controls.Remove(tabP);
+                tabP.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// A device dropped on a group joins it with its channels on the group's side (at most
+        /// LinkDevice.chanNums). The first member's channel becomes the group's template, so the
+        /// group page is rebuilt; a later member must have as many filters as the template.
+        /// </summary>
+        private void Device_DropGroup(DeviceEntity source, DeviceEntity target)
+        {
+            ProductDspBase prod = source.Target as ProductDspBase;
+            GroupBase group = target.Target as GroupBase;
+            if (prod == null || group == null || group.link.Exists(a => a.prod == prod))
+                return;
+            ModePara mode = prod.ParaArea.modePara;
+            ChanPara[] part = group.Type == GroupBase.GroupType.Intput ? mode.IntPutPart : mode.OutPutPart;
+            if (part == null || part.Length == 0)
+                return;
+            if (group.link.Count == 0)
+            {
+                CloseGroupPage(group);
+                group.chanParas.Clear();
+                group.chanParas.Add((ChanPara)part[0].Clone());
+            }
+            else if (group.chanParas[0].CountFt != part[0].CountFt)
+            {
+                MessageBoxEx.Show(Resource.PresetNotSuitable);
+                return;
+            }
+            int count = Math.Min(part.Length, LinkDevice.chanNums);
+            group.link.Add(new LinkDevice { prod = prod, chanFlag = (1u << count) - 1 });
         }
 
         #endregion
