@@ -48,6 +48,44 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void LockWithAPasswordHidesTheLockedPage()
+        {
+            using (Rig r = new Rig())
+            using (FormLocked f = new FormLocked())
+            {
+                f.Set(r.Dev);
+                f.Show();
+                using (Timer t = new Timer { Interval = 50 })
+                {
+                    t.Tick += (s, e) =>
+                    {
+                        FormPassWord p = Application.OpenForms.OfType<FormPassWord>().FirstOrDefault();
+                        if (p == null) return;
+                        t.Stop();
+                        foreach (string again in new[] { "other", "secret" })
+                        {
+                            p.textBoxNew.Text = again == "other" ? "wrong" : "secret";
+                            p.textBoxAgain.Text = again;
+                            p.btnOK.PerformClick();
+                        }
+                    };
+                    t.Start();
+                    Rig.Call(f, "BtnSetPassword_Click", null, EventArgs.Empty);
+                }
+                Rig.Field<System.Collections.Generic.List<CheckBox>>(f, "listCb")[2].Checked = true;
+                Rig.Call(f, "BtnOk_Click", null, EventArgs.Empty);
+                Assert.True(r.Dev.paraArea.locked.Key);
+                Assert.Equal(Crc("secret"), r.Dev.paraArea.locked.pwcrc);
+                Assert.Equal(new[] { true, false }, new[] { r.Dev.paraArea.locked.GetOutEQ(0), r.Dev.paraArea.locked.GetOutEQ(1) });
+                FuncPageGroup eq = r.Group("groupOutPEQ");
+                eq.SelectIndex(1);
+                Assert.True(eq.listForm[1].Visible);
+                eq.SelectIndex(0);
+                Assert.False(eq.listForm[0].Visible);
+            }
+        }
+
         /// <summary>
         /// Exports the loaded preset of an online device whose preset is locked, answering the
         /// password dialog with the given passwords; true when the file was written.
