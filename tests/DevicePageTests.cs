@@ -376,5 +376,18 @@ namespace Tests
                 Assert.NotEqual(-20f, outs[2].FtArryDEQ[1].threshold);
             }
         }
+
+        [Fact]
+        public void SchemeDoubleClickOpensTheParameterWindowOfAQualifyingPreset()
+        {
+            using (Rig r = new Rig())
+            {
+                r.Dev.paraArea.name0 = "AP v1.0.0.3";
+                r.Dev.paraArea.name1 = "|LiteMod-SeriesMini|";
+                Rig.Call(r.Group("groupSchme_").form, "Form_MouseDoubleClick", null, null);
+                using (FormParaSet f = Application.OpenForms.OfType<FormParaSet>().Single())
+                    Assert.Equal("AP v1.0.0.3", Rig.Field<ListBox>(f, "listBoxPara").Items[0]);
+            }
+        }
     }
 }
