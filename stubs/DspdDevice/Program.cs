@@ -68,6 +68,7 @@ namespace DspdDevice
             device.id = 1;
             device.SnSet(30040001);
             device.IdentModify("DSP-D", "DigiMod3004PFC4");
+            device.SetLimit();
             device.Build.build = BuildString.Dspd_xxx;
             Buffer.BlockCopy(CalcParaDspd.CalcDspd3004Array, 0, device.calcPara.arry, 0, CalcParaDspd.Size);
             device.calcPara.ArryToData();
@@ -85,7 +86,8 @@ namespace DspdDevice
 
         /// <summary>
         /// A preset made as FormPresetDspd makes one for DSP-D: 2 inputs (gain, delay, 5 PEQ),
-        /// 3 outputs (gain, delay, 8 PEQ) and an NxM mixer, at made-up DSP addresses; the DSP
+        /// 3 outputs (gain, delay, 8 PEQ, peak and RMS
+        /// limiters) and an NxM mixer, at made-up DSP addresses; the DSP
         /// program stays empty.
         /// </summary>
         static DspdParaArea NewPreset(ProductDspd device)
@@ -109,6 +111,10 @@ namespace DspdDevice
                 list.Add(new FuncRecord(FuncName.OutputGain, i, (ushort)(59 + i), 0));
                 list.Add(new FuncRecord(FuncName.OutputDelay, i, (ushort)(62 + i), 480));
                 list.Add(new FuncRecord(FuncName.OutputPEQ, i, (ushort)(70 + (i - 1) * 40), 8));
+                list.Add(new FuncRecord(FuncName.PeakLimiterPower, i, (ushort)(220 + (i - 1) * 90), 0));
+                list.Add(new FuncRecord(FuncName.PeakCompress, i, (ushort)(221 + (i - 1) * 90), 0));
+                list.Add(new FuncRecord(FuncName.RmsLimiterPower, i, (ushort)(261 + (i - 1) * 90), 0));
+                list.Add(new FuncRecord(FuncName.RmsCompress0C, i, (ushort)(262 + (i - 1) * 90), 0));
             }
             list.Add(new FuncRecord(FuncName.MixerNxM, 0, 200, 0));
             area.InitFromAddrList();
