@@ -173,6 +173,7 @@ namespace Tests
                 Assert.Equal(new[] { 7u, 7u }, g.link.Select(l => l.chanFlag));
                 Assert.Null(g.pre);
                 Assert.Equal(8, g.put.CountFt);
+                Assert.Equal(a.Dev.GetDelayMax(DestGrop.OutMid, 0, 0), g.DelayMax);
 
                 FormGroup page = new FormGroup(ref g, tab);
                 g.form = page;

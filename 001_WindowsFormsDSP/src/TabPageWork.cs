@@ -530,8 +530,9 @@ namespace WindowsFormsDSP
 
         /// <summary>
         /// A device dropped on a group joins it with its channels on the group's side (at most
-        /// LinkDevice.chanNums). The first member's channel becomes the group's template, so the
-        /// group page is rebuilt; a later member must have as many filters as the template.
+        /// LinkDevice.chanNums). The first member's channel and delay limit become the group's
+        /// template, so the group page is rebuilt; a later member must have as many filters as
+        /// the template.
         /// </summary>
         private void Device_DropGroup(DeviceEntity source, DeviceEntity target)
         {
@@ -548,6 +549,7 @@ namespace WindowsFormsDSP
                 CloseGroupPage(group);
                 group.chanParas.Clear();
                 group.chanParas.Add((ChanPara)part[0].Clone());
+                group.DelayMax = prod.GetDelayMax(group.Type == GroupBase.GroupType.Intput ? DestGrop.IntMid : DestGrop.OutMid, 0, 0);
             }
             else if (group.chanParas[0].CountFt != part[0].CountFt)
             {
