@@ -540,8 +540,9 @@ namespace WindowsFormsDSP
             GroupBase group = target.Target as GroupBase;
             if (prod == null || group == null || group.link.Exists(a => a.prod == prod))
                 return;
+            DestGrop dest = group.Type == GroupBase.GroupType.Intput ? DestGrop.IntMid : DestGrop.OutMid;
             ModePara mode = prod.ParaArea.modePara;
-            ChanPara[] part = group.Type == GroupBase.GroupType.Intput ? mode.IntPutPart : mode.OutPutPart;
+            ChanPara[] part = dest == DestGrop.IntMid ? mode.IntPutPart : mode.OutPutPart;
             if (part == null || part.Length == 0)
                 return;
             if (group.link.Count == 0)
@@ -549,7 +550,7 @@ namespace WindowsFormsDSP
                 CloseGroupPage(group);
                 group.chanParas.Clear();
                 group.chanParas.Add((ChanPara)part[0].Clone());
-                group.DelayMax = prod.GetDelayMax(group.Type == GroupBase.GroupType.Intput ? DestGrop.IntMid : DestGrop.OutMid, 0, 0);
+                group.DelayMax = prod.GetDelayMax(dest, 0, 0);
             }
             else if (group.chanParas[0].CountFt != part[0].CountFt)
             {

@@ -86,9 +86,8 @@ namespace DspdDevice
 
         /// <summary>
         /// A preset made as FormPresetDspd makes one for DSP-D: 2 inputs (gain, delay, 5 PEQ),
-        /// 3 outputs (gain, delay, 8 PEQ, peak and RMS
-        /// limiters) and an NxM mixer, at made-up DSP addresses; the DSP
-        /// program stays empty.
+        /// 3 outputs (gain, delay, 8 PEQ, peak and RMS limiters) and an NxM mixer, at made-up DSP
+        /// addresses; the DSP program stays empty.
         /// </summary>
         static DspdParaArea NewPreset(ProductDspd device)
         {
