@@ -222,6 +222,31 @@ namespace Tests
         }
 
         [Fact]
+        public void PasteOnALinkedInputEqReachesTheLinkedChannel()
+        {
+            using (Rig r = new Rig())
+            using (FormMain main = MainJobsTests.NewMain())
+            {
+                r.Page.MessageEvent = main.MessageProcess;
+                FormBase eq = r.Group("groupIntMid").listForm[0];
+                PanelBtnUion freq = Rig.Field<PanelBtnUion>(eq, "panelFreq");
+                Rig.Call(eq, "ButtonFilter_Click", 2);
+                freq.ValueChange(200, 2500f);
+                Rig.Call(eq, "BtnCopy_Click", null, null);
+                freq.ValueChange(200, 800f);
+                Application.DoEvents();
+                r.Dev.paraArea.Link.Change(DestGrop.IntMid, true, 0, 1);
+                Rig.Call(eq, "BtnPast_Click", null, null);
+                // A paste sorts the bands (enabled first, then by frequency).
+                ChanPara[] ins = r.Dev.paraArea.modePara.IntPutPart;
+                float[] pasted = ins[0].FtArryIIR.Select(f => f.f0).ToArray();
+                Assert.Contains(2500f, pasted);
+                Rig.Pump(() => ins[1].FtArryIIR.Select(f => f.f0).SequenceEqual(pasted));
+                Assert.Equal(pasted, ins[1].FtArryIIR.Select(f => f.f0));
+            }
+        }
+
+        [Fact]
         public void RouterPointSetsTheMixerGainAndSendsThatPoint()
         {
             using (Rig r = new Rig())

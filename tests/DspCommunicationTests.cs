@@ -105,6 +105,16 @@ namespace Tests
         }
 
         [Fact]
+        public void IdentifyFrameCarriesTheDataItDeclares()
+        {
+            PackDspd.NewPackIdentify(prod);
+            Order o = Receive().Orders.Single();
+            Assert.Equal((byte)OpCode.Writ, o.opCode);
+            Assert.Equal(PackDspd.AddrIdify, o.opAddr);
+            Assert.Equal(o.nums, o.data.Length);
+        }
+
+        [Fact]
         public void ReplyWithOtherOrderEndsInError()
         {
             Pack pack = PackDspd.NewPackStatus(prod)[0];

@@ -19,7 +19,7 @@ namespace Tests
     /// </summary>
     public class MainJobsTests
     {
-        static FormMain NewMain()
+        internal static FormMain NewMain()
         {
             if (PublicVar.products == null) PublicVar.products = new ProductList();
             if (PublicVar.devices == null) PublicVar.devices = new CommDevices();

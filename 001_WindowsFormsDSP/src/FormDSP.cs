@@ -1744,7 +1744,7 @@ namespace WindowsFormsDSP
                                     {
                                         if (n < listForm.Count)
                                         {
-                                            listForm[ch].MessageProcess(p, cmd, ovmd);
+                                            listForm[n].MessageProcess(p, cmd, ovmd);
                                         }
                                     }
                                     break;

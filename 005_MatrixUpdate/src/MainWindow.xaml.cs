@@ -516,6 +516,7 @@ namespace MatrixUpdate
                             connectionType = (Device_AccesType)((deviceScaner.scanedIpList[index].RouterStyle));
                            
                             verifyClient[index].connectPort = 5000;
+                            verifyClient[index].connect(scIp);
 
                             
                         }

@@ -878,9 +878,7 @@ namespace WindowsFormsDSP.Communication
             comms.Add((byte)OpCode.Writ);
             comms.AddRange(BitConverter.GetBytes(addr));
             comms.AddRange(BitConverter.GetBytes(nums));
-            // GetBytes(0) is the int overload and yields 4 zero bytes, while the record declares
-            // 2.
-            comms.AddRange(BitConverter.GetBytes(0));
+            comms.AddRange(BitConverter.GetBytes((ushort)0));
             comms.Add(Cacl.Eor(comms, comms.Count));
             comms.Add(0x03);
             Pack pack = new Pack(prod, name, TimeMs.Get() + 5, 5000, comms, 5);
