@@ -75,9 +75,13 @@ namespace WindowsFormsDSP
 
         public void ArryToData()
         {
-            // 清空参数
-            for (int i = 0; i < Size; i++)
-                arry[i] = 0;
+            // 从arry中读取参数
+            TableRecord rec = Table.alias1;
+            int len = 0;
+            while (len < rec.length && arry[rec.addres + len] != 0)
+                len++;
+            alias1 = Encoding.UTF8.GetString(arry, rec.addres, len);
+            keyDir = (byte)(arry[Table.keydir.addres] & 1);
         }
     }
 }
