@@ -7,7 +7,8 @@ namespace WindowsFormsDSP
     public class CalcParaDspd : CalcParaBase
     {
         /// <summary>
-        /// Block layout: bytes 0-3 hold the start marker, 4-5 the CRC, and 6-61 the 16-bit fields.
+        /// Block layout: bytes 0-3 hold the start marker, 4-5 the CRC, and 6-61 the fields, which are
+        /// 16-bit except the 4-byte float weights at offsets 30 and 46.
         /// The CRC covers 56 bytes, from offset 6 up to Size.
         /// </summary>
         public static int Size = 62;
@@ -42,8 +43,7 @@ namespace WindowsFormsDSP
 
         /// <summary>
         /// Packs the fields into arry. BitConverter uses machine byte order, which is little-endian
-        /// on Windows x86/x64. Bytes 32-33 and 48-49 are never written, so they are always zero
-        /// here.
+        /// on Windows x86/x64. The weights at offsets 30 and 46 are written as 4-byte floats.
         /// </summary>
         public void UpDataToArry()
         {
@@ -64,14 +64,14 @@ namespace WindowsFormsDSP
             Buffer.BlockCopy(BitConverter.GetBytes(naux_b), 0, arryNoCrc, 24, 2);
             Buffer.BlockCopy(BitConverter.GetBytes(z_a), 0, arryNoCrc, 26, 2);
             Buffer.BlockCopy(BitConverter.GetBytes(z_b), 0, arryNoCrc, 28, 2);
-            Buffer.BlockCopy(BitConverter.GetBytes(S1E_weight), 0, arryNoCrc, 30, 2);
+            Buffer.BlockCopy(BitConverter.GetBytes(S1E_weight), 0, arryNoCrc, 30, 4);
             Buffer.BlockCopy(BitConverter.GetBytes(S22_temp_75), 0, arryNoCrc, 34, 2);
             Buffer.BlockCopy(BitConverter.GetBytes(S24_temp_80), 0, arryNoCrc, 36, 2);
             Buffer.BlockCopy(BitConverter.GetBytes(S26_temp_85), 0, arryNoCrc, 38, 2);
             Buffer.BlockCopy(BitConverter.GetBytes(S28_temp_hold), 0, arryNoCrc, 40, 2);
             Buffer.BlockCopy(BitConverter.GetBytes(S2A_fan_80), 0, arryNoCrc, 42, 2);
             Buffer.BlockCopy(BitConverter.GetBytes(S2C_fan_hold), 0, arryNoCrc, 44, 2);
-            Buffer.BlockCopy(BitConverter.GetBytes(S2E_weight), 0, arryNoCrc, 46, 2);
+            Buffer.BlockCopy(BitConverter.GetBytes(S2E_weight), 0, arryNoCrc, 46, 4);
             Buffer.BlockCopy(BitConverter.GetBytes(rload_limit_max), 0, arryNoCrc, 50, 2);
             Buffer.BlockCopy(BitConverter.GetBytes(vout_limit_min), 0, arryNoCrc, 52, 2);
             Buffer.BlockCopy(BitConverter.GetBytes(p12v_min), 0, arryNoCrc, 54, 2);
@@ -125,8 +125,7 @@ namespace WindowsFormsDSP
             {
                 return "Calc校验错误";
             }
-            // Offsets 32-33 and 48-49 are not read. A round trip through these fields and
-            // UpDataToArry therefore resets those bytes to zero.
+            // The weights at offsets 30 and 46 are read as 4-byte floats.
             crc = checkcrc;
 
             vpeak_a = BitConverter.ToInt16(arry, 6);
@@ -141,14 +140,14 @@ namespace WindowsFormsDSP
             naux_b = BitConverter.ToInt16(arry, 24);
             z_a = BitConverter.ToInt16(arry, 26);
             z_b = BitConverter.ToInt16(arry, 28);
-            S1E_weight = BitConverter.ToInt16(arry, 30);
+            S1E_weight = BitConverter.ToSingle(arry, 30);
             S22_temp_75 = BitConverter.ToInt16(arry, 34);
             S24_temp_80 = BitConverter.ToInt16(arry, 36);
             S26_temp_85 = BitConverter.ToInt16(arry, 38);
             S28_temp_hold = BitConverter.ToInt16(arry, 40);
             S2A_fan_80 = BitConverter.ToInt16(arry, 42);
             S2C_fan_hold = BitConverter.ToInt16(arry, 44);
-            S2E_weight = BitConverter.ToInt16(arry, 46);
+            S2E_weight = BitConverter.ToSingle(arry, 46);
             rload_limit_max = BitConverter.ToInt16(arry, 50);
             vout_limit_min = BitConverter.ToInt16(arry, 52);
             p12v_min = BitConverter.ToInt16(arry, 54);
@@ -183,14 +182,14 @@ namespace WindowsFormsDSP
             naux_b = BitConverter.ToInt16(arry, 24);
             z_a = BitConverter.ToInt16(arry, 26);
             z_b = BitConverter.ToInt16(arry, 28);
-            S1E_weight = BitConverter.ToInt16(arry, 30);
+            S1E_weight = BitConverter.ToSingle(arry, 30);
             S22_temp_75 = BitConverter.ToInt16(arry, 34);
             S24_temp_80 = BitConverter.ToInt16(arry, 36);
             S26_temp_85 = BitConverter.ToInt16(arry, 38);
             S28_temp_hold = BitConverter.ToInt16(arry, 40);
             S2A_fan_80 = BitConverter.ToInt16(arry, 42);
             S2C_fan_hold = BitConverter.ToInt16(arry, 44);
-            S2E_weight = BitConverter.ToInt16(arry, 46);
+            S2E_weight = BitConverter.ToSingle(arry, 46);
             rload_limit_max = BitConverter.ToInt16(arry, 50);
             vout_limit_min = BitConverter.ToInt16(arry, 52);
             p12v_min = BitConverter.ToInt16(arry, 54);
