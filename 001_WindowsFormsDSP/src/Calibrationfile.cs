@@ -29,14 +29,14 @@ namespace WindowsFormsDSP
         public string Error { get { return error; } }
 
         /// <summary>
-        /// One extra byte is counted for the start marker. With 2 channels that both have level and
+        /// One extra byte is counted for the start marker in the parameter-area form. With 2 channels that both have level and
         /// delay, the total is 1 + 2*8 = 17 bytes.
         /// </summary>
         public int Length
         {
             get
             {
-                int size = 1;
+                int size = type == AtType.AtParaArea ? 1 : 0;
                 for (int i = 0; i < calichan.Length; i++)
                 {
                     size += calichan[i].Length;
@@ -62,6 +62,8 @@ namespace WindowsFormsDSP
         {
             CountDigital = source.CountDigital;
             CountAnalog = source.CountAnalog;
+            type = source.type;
+            start = source.start;
             calichan = new CaliChan[CountDigital + CountAnalog];
             for (int i = 0; i < source.calichan.Length; i++)
             {
