@@ -49,6 +49,7 @@ namespace WindowsFormsDSP.Communication
             if (!sh.IsOpened()) return null;
             lock (listLocker)
             {
+                if (list == null) return null;
                 var count = list.Count;
                 if (count == 0)
                 {
@@ -106,6 +107,7 @@ namespace WindowsFormsDSP.Communication
             if (!sh.IsOpened()) return null;
             lock (listLocker)
             {
+                if (list == null) return null;
                 if (list.Count == 0)
                 {
                     list.Add(newpack);
@@ -270,15 +272,18 @@ namespace WindowsFormsDSP.Communication
                     pack = null;
                 }
 
-                if (list != null)
+                lock (listLocker)
                 {
-                    foreach (var p in list)
+                    if (list != null)
                     {
-                        p.Error = PackError.ErrorStop;
-                        p.Status = PackStatus.EndResponse;
+                        foreach (var p in list)
+                        {
+                            p.Error = PackError.ErrorStop;
+                            p.Status = PackStatus.EndResponse;
+                        }
+                        list.Clear();
+                        list = null;
                     }
-                    list.Clear();
-                    list = null;
                 }
                 sh = null;
 

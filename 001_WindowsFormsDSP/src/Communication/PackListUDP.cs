@@ -125,7 +125,7 @@ namespace WindowsFormsDSP.Communication
                         if (SentPackTryScan(ref delay) > 0) tick_action = tick;
                         waitTime = Math.Min(delay, SendStep(tick));
                     }
-                } while (list.Count != 0 || pack != null || packSent.Count != 0 || (tick - tick_action) <= 30000);
+                } while ((list != null && list.Count != 0) || pack != null || packSent.Count != 0 || (tick - tick_action) <= 30000);
                 // Idle for 30 s: the queue leaves the helper, which makes a new one when needed.
                 HelperUdp hu = sh as HelperUdp;
                 if (hu == null) return;

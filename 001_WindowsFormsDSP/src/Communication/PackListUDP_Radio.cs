@@ -57,7 +57,7 @@ namespace WindowsFormsDSP.Communication
 
             lock (listLocker)
             {
-                if (list.Count == 0) return -1;
+                if (list == null || list.Count == 0) return -1;
                 if (!list[0].name.Contains("Scan")) return -1;
                 if (time - list[0].sendTick < 0) return -1;
 
@@ -118,7 +118,7 @@ namespace WindowsFormsDSP.Communication
             Pack p;
             lock (listLocker)
             {
-                if (list.Count == 0) return -1;
+                if (list == null || list.Count == 0) return -1;
                 if (tick - list[0].sendTick < 0) return -1;
 
                 p = list[0];
@@ -231,7 +231,7 @@ namespace WindowsFormsDSP.Communication
             }
 
             if (!sh.IsOpened()) return -1;
-            if (list.Count == 0) return -1;
+            if (list == null || list.Count == 0) return -1;
             List<Pack> list1 = null;
             lock (listLocker)
             {
