@@ -84,6 +84,11 @@ namespace WindowsFormsDSP
                 if ((ch >= '0' && ch <= '9') || (ch >= 'A' && ch <= 'F') || (ch >= 'a' && ch <= 'f'))
                 {
                     hex += ch.ToString();
+                    if (hex.Length == 2)
+                    {
+                        rtn.Add(byte.Parse(hex, NumberStyles.HexNumber));
+                        hex = "";
+                    }
                 }
                 // Space, comma and 'H' end a token, and so does the last character; for "01
                 // 02,0AH" this yields 01, 02, 0A.
@@ -93,8 +98,8 @@ namespace WindowsFormsDSP
                 }
                 if (hex != "")
                 {
-                    // Digits accumulate with no length limit, so a run longer than two hex digits
-                    // such as "123" throws OverflowException from byte.Parse.
+                    // A run longer than two hex digits is split into pairs above, so "123" yields
+                    // 12, 03.
                     rtn.Add(byte.Parse(hex, NumberStyles.HexNumber));
                 }
                 hex = "";
