@@ -93,6 +93,7 @@ namespace WindowsFormsDSP
             }
 
             RunOne__ = -1;
+            int RunEnd__ = 0;
             // This pass finds back-to-back 5-word blocks of 0, 0, 0x01000000, 0, 0. Each
             // contiguous series of such blocks becomes one type-1 record, whose size is a multiple
             // of 5 words.
@@ -115,6 +116,7 @@ namespace WindowsFormsDSP
                     // Together with the loop's own increment this advances exactly 5 words, to the
                     // next candidate block.
                     i += 4;
+                    RunEnd__ = i + 1;
                 }
                 else if (RunOne__ != -1)
                 {
@@ -122,6 +124,10 @@ namespace WindowsFormsDSP
                     Rlist_.Add(new DM0Record(0, 1, (ushort)RunOne__, t));
                     RunOne__ = -1;
                 }
+            }
+            if (RunOne__ != -1)
+            {
+                Rlist_.Add(new DM0Record(0, 1, (ushort)RunOne__, (ushort)(RunEnd__ - RunOne__)));
             }
 
             // This pass cuts out segments of nonzero data. A gap of one or two zero words stays
@@ -137,7 +143,7 @@ namespace WindowsFormsDSP
                     {
                         RunOne__ = i;
                     }
-                    continue;
+                    if (i != data.Length - 1) continue;
                 }
                 if (data[i] != 0)//非0归0
                 {
