@@ -241,7 +241,7 @@ namespace WindowsFormsDSP
 
                         cb[0] = ca[0] + (tw + c) * fh1 + (1f) * fh2;
                         cb[1] = ca[1] + (tw + tw) * fh1 + (2f) * fh2;
-                        cb[2] = ca[2] + (tw - c) + (1f) * fh2;
+                        cb[2] = ca[2] + (tw - c) * fh1 + (1f) * fh2;
 
                         ca[0] *= fh3;
                         ca[1] *= fh3;
@@ -260,7 +260,7 @@ namespace WindowsFormsDSP
 
                         ca[0] = 1;
                         ca[1] = (2f * tw * tw - 2f) * xx;
-                        ca[2] = 1f - 2f * tw * w1 + tw * tw * xx;
+                        ca[2] = (1f - 2f * tw * w1 + tw * tw) * xx;
 
                         double fh2 = k1 * k1 * tw * tw * xx;
                         cb[0] = ca[0] + 1f * fh2;
