@@ -17,7 +17,7 @@ namespace WindowsFormsDSP
         {
             Code = (OutMode.Code)BitConverter.ToUInt16(data, index);
             // Unknown codes fall back to Schme_4xSE___ so Name and ToString can index
-            // OutMode.Name; the one-argument overload below has no such fallback.
+            // OutMode.Name; the one-argument overload below applies the same fallback.
             if (!Enum.IsDefined(typeof(OutMode.Code), Code))
                 Code = OutMode.Code.Schme_4xSE___;
         }
@@ -25,6 +25,8 @@ namespace WindowsFormsDSP
         public void ArryToData(byte[] data)
         {
            Code = (OutMode.Code)BitConverter.ToUInt16(data, 0);
+            if (!Enum.IsDefined(typeof(OutMode.Code), Code))
+                Code = OutMode.Code.Schme_4xSE___;
         }
 
         public byte[] GetBytes()
