@@ -72,7 +72,7 @@ namespace WindowsFormsDSP
 
         public override Locked Clone()
         {
-            return new DspdLocked(this);
+            return new DsppLocked(this);
         }
     }
 }
