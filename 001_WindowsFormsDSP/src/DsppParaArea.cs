@@ -689,7 +689,7 @@ namespace WindowsFormsDSP
                 }
             }
 
-            for (int i = 0; i < chans; i++)
+            for (int i = 0; i < modePara.CountOutPre; i++)
             {
                 if (modePara.OutPrePart[i].fir != null)
                 {
@@ -700,10 +700,9 @@ namespace WindowsFormsDSP
                         double val = area.GetParameter((((uint)rcd.page) << 16) + (uint)(rcd.addr + k));
                         for (int j = 0; j < devMax; j++)
                         {
-                            // The coefficient read for channel i is copied to the same channel on
-                            // every chip, using the chip-major layout built in
-                            // InitFromAddrList_Mult.
-                            modePara.OutPrePart[chans * j + i].fir.HnDsp[k] = val;
+                            // The pre-stage holds one part per channel shared by every chip, so
+                            // the coefficient read for channel i goes to that channel's part.
+                            modePara.OutPrePart[i].fir.HnDsp[k] = val;
                         }
                     }
                 }
