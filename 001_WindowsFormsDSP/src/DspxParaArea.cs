@@ -234,7 +234,7 @@ namespace WindowsFormsDSP
             {
                 // The array is kept when its size already matches, but every slot is still
                 // overwritten with a new default channel below.
-                if(modePara.CountIntEnv != count)
+                if(modePara.OutPrePart == null || modePara.OutPrePart.Length != count)
                 {
                     modePara.OutPrePart = new OutPrePara[count];
                 }
