@@ -216,10 +216,10 @@ namespace WindowsFormsDSP
             {
                 FdArry[i].Set(i < one.CountFD ? one.FdArry[i] : null);
             }
-            // Both the low cut and the FIR block are assumed present here; when either is null
-            // this throws.
-            LowCut.Set(one.LowCut);
-            fir.Set(one.fir);
+            // The low cut and the FIR block are copied only when present here; a missing one
+            // is skipped.
+            LowCut?.Set(one.LowCut);
+            fir?.Set(one.fir);
         }
         public override void SetGainAndPEQ(object source, out string tips, out string errr)
         {
