@@ -229,8 +229,27 @@ namespace WindowsFormsDSP
 
         public override int GetHashCode()
         {
-            // Hashes the new array's reference, so equal filters do not get the same hash code.
-            return GetBytes().GetHashCode();
+            // Hashes the same fields that Equals compares, so equal filters get the same hash code.
+            unchecked
+            {
+                int h = code.GetHashCode();
+                h = h * 31 + enable.GetHashCode();
+                h = h * 31 + HashOf(q);
+                h = h * 31 + HashOf(f0);
+                h = h * 31 + HashOf(gain);
+                h = h * 31 + HashOf(slope);
+                h = h * 31 + HashOf(threshold);
+                h = h * 31 + HashOf(ratio);
+                h = h * 31 + HashOf(atck);
+                h = h * 31 + HashOf(rels);
+                return h;
+            }
+        }
+
+        private static int HashOf(float v)
+        {
+            // 0 and -0 compare equal, so they must hash alike.
+            return v == 0 ? 0 : v.GetHashCode();
         }
 
         public override void Reset()
