@@ -128,10 +128,10 @@ namespace WindowsFormsDSP
                 HnCac[i] = 0;
             }
             // Puts the impulse on the middle tap, e.g. Count 8 gives center 4, so HnDsp[4] = 1 and
-            // HnCac[4] = 1.
+            // HnCac[3] = 1.
             int center = Count / 2;
             HnDsp[center] = 1;
-            HnCac[Count - center] = 1;
+            HnCac[Count - 1 - center] = 1;
         }
 
         /// <summary>
@@ -498,7 +498,10 @@ namespace WindowsFormsDSP
         /// <returns></returns>
         public override int GetHashCode()
         {
-            return GetBytes().GetHashCode();
+            int hash = Count;
+            for (int k = 0; k < Count; k++)
+                hash = hash * 31 + HnDsp[k].GetHashCode();
+            return hash;
         }
     }
 }
