@@ -356,7 +356,8 @@ namespace WindowsFormsDSP
         /// <returns></returns>
         public override int GetHashCode()
         {
-            return GetBytes().GetHashCode();
+            return enable.GetHashCode() ^ (code.GetHashCode() << 8) ^ f0.GetHashCode() ^ (slope.GetHashCode() * 31) ^
+                (occupy1 | (occupy2 << 8) | (occupy3 << 16) | (occupy4 << 24));
         }
     }
 }
