@@ -248,7 +248,14 @@ namespace WindowsFormsDSP
         /// <returns></returns>
         public override int GetHashCode()
         {
-            return GetBytes().GetHashCode();
+            unchecked
+            {
+                int h = enable.GetHashCode();
+                h = h * 31 + code.GetHashCode();
+                h = h * 31 + f0.GetHashCode();
+                h = h * 31 + slope.GetHashCode();
+                return h;
+            }
         }
     }
 }
