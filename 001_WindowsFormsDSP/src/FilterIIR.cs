@@ -339,11 +339,19 @@ namespace WindowsFormsDSP
             return this.q == f.q && this.f0 == f.f0 && this.code == f.code && this.gain == f.gain && this.slope == f.slope && this.enable == f.enable;
         }
         /// <summary>
-        /// Hashes the new array's reference, so two equal filters almost never give the same hash.
+        /// Hashes the same fields Equals compares, so equal filters give the same hash.
         /// </summary>
         public override int GetHashCode()
         {
-            return this.GetBytes().GetHashCode();
+            unchecked
+            {
+                int h = this.code.GetHashCode() * 31 + this.enable.GetHashCode();
+                h = h * 31 + (this.f0 == 0 ? 0 : this.f0.GetHashCode());
+                h = h * 31 + (this.slope == 0 ? 0 : this.slope.GetHashCode());
+                h = h * 31 + (this.q == 0 ? 0 : this.q.GetHashCode());
+                h = h * 31 + (this.gain == 0 ? 0 : this.gain.GetHashCode());
+                return h;
+            }
         }
     }
 };
