@@ -80,7 +80,7 @@ namespace WindowsFormsDSP
                 case WindowsName.Hanning:
                     w = 0.5 * (1 - Math.Cos(2 * i * pi / (N - 1))); break;
                 case WindowsName.Hamming:
-                    w = 0.54 + 0.46 * Math.Cos(2 * i * pi / (N - 1)); break;
+                    w = 0.54 - 0.46 * Math.Cos(2 * i * pi / (N - 1)); break;
                 default:
                     w = 1.0; break;
                 case WindowsName.Kaiser: //凯塞窗（Kaiser）: beta值范围0-20，I0修正零阶贝塞尔函数
@@ -135,7 +135,7 @@ namespace WindowsFormsDSP
                         // Band-pass is the difference of two low-pass sinc kernels with cut-offs
                         // mid2 and mid1.
                         h[i] = (Math.Sin(mid2 * x) - Math.Sin(mid1 * x)) / (pi * x);
-                        h[i] *= window(wn, N, (int)x, kaiser);
+                        h[i] *= window(wn, N, i, kaiser);
                         // Mirrors the tap so that h[i] == h[N-1-i].
                         h[N - 1 - i] = h[i];  // 偶对称		
                     }
@@ -153,7 +153,7 @@ namespace WindowsFormsDSP
                         h[i] = (Math.Sin(mid1 * x)
                               + Math.Sin(pi * x)
                               - Math.Sin(mid2 * x)) / (pi * x);
-                        h[i] *= window(wn, N, (int)x, kaiser);
+                        h[i] *= window(wn, N, i, kaiser);
                         h[N - 1 - i] = h[i];
                     }
                     if ((N & 1) != 0)
@@ -165,7 +165,7 @@ namespace WindowsFormsDSP
                         double x = i - mid;
                         // High-pass is all-pass minus low-pass(mid1). Only fln is used here.
                         h[i] = (Math.Sin(pi * x) - Math.Sin(mid1 * x)) / (pi * x);
-                        h[i] *= window(wn, N, (int)x, kaiser);
+                        h[i] *= window(wn, N, i, kaiser);
                         h[N - 1 - i] = h[i];
                     }
 
@@ -178,7 +178,7 @@ namespace WindowsFormsDSP
                         double x = i - mid;
                         // Low-pass uses only fhn as its cut-off.
                         h[i] = Math.Sin(mid2 * x) / (pi * x);
-                        h[i] *= window(wn, N, (int)x, kaiser);
+                        h[i] *= window(wn, N, i, kaiser);
 
                         // 利用对称性计算余下的一半窗口系数	
                         h[N - 1 - i] = h[i];
@@ -420,13 +420,13 @@ namespace WindowsFormsDSP
         public static void FFT(Complex[] A, int N, bool IFFT)
         {
             Change(A, N);
-            // h is the butterfly span. The loop condition is h < N.
-            for (int h = 2; h < N; h <<= 1)
+            // h is the butterfly span. The loop condition is h <= N.
+            for (int h = 2; h <= N; h <<= 1)
             {
                 double n = (IFFT == true ? -1 : 1) * 2 * Math.PI / h;
                 Complex W_h_N = new Complex(Math.Cos(n), Math.Sin(n));
-                // j steps by 1, not by h.
-                for (int j = 0; j < N; ++j)
+                // j steps by h.
+                for (int j = 0; j < N; j += h)
                 {
                     Complex W = new Complex(1, 0);
                     for (int k = j; k < j + h / 2; ++k)
