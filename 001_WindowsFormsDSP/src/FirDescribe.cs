@@ -247,9 +247,14 @@ namespace WindowsFormsDSP
 
         public override int GetHashCode()
         {
-            // Hashes a newly created byte array. Array.GetHashCode is by reference, so equal
-            // objects can give different hashes.
-            return GetBytes().GetHashCode();
+            // Combines the same fields that Equals compares, so equal objects give equal hashes.
+            unchecked
+            {
+                int h = f0.GetHashCode();
+                h = h * 31 + gain.GetHashCode();
+                h = h * 31 + enable.GetHashCode();
+                return h;
+            }
         }
 
     }
