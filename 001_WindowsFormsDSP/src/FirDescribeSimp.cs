@@ -189,7 +189,7 @@ namespace WindowsFormsDSP
 
         public override int GetHashCode()
         {
-            return GetBytes().GetHashCode();
+            return base.GetHashCode();
         }
     }
 
