@@ -54,7 +54,11 @@ namespace WindowsFormsDSP
         }
         private void _actived(object sender, EventArgs e)
         {
-            // Moves focus off the input panels. This needs at least one group in listUion.
+            // Moves focus off the input panels when at least one group is in listUion.
+            if (listUion.Count == 0)
+            {
+                return;
+            }
             listUion[0].label[0].Focus();
         }
         List<GroupButtonUion> listUion = new List<GroupButtonUion>();
@@ -215,6 +219,10 @@ namespace WindowsFormsDSP
         /// </summary>
         private void FormInput_Click(object sender, EventArgs e)
         {
+            if (listUion.Count == 0)
+            {
+                return;
+            }
             listUion[0].label[0].Focus();
         }
 
