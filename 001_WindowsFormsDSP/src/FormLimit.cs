@@ -310,7 +310,7 @@ namespace WindowsFormsDSP
 				listFade[1].SetMaxMin(limit.MaxRmslAttc, limit.MinRmslAttc, limitStep[1], limit.MaxRmslAttc + "S", limit.MinRmslAttc * 1000f + "mS");
 				listFade[2].SetMaxMin(limit.MaxRmslHold, limit.MinRmslHold, limitStep[2], limit.MaxRmslHold + "S", limit.MinRmslHold * 1000f + "mS");
 				listFade[3].SetMaxMin(limit.MaxRmslRele, limit.MinRmslRele, limitStep[3], limit.MaxRmslRele + "S", limit.MinRmslRele * 1000f + "mS");
-				listUion[0].Value = (listFade[0].Value = rmsl.powr);
+				listUion[0].Value = (listFade[0].Value = rmsl.powr / Rms_Av);
 				listUion[1].Value = (listFade[1].Value = rmsl.atck);
 				listUion[2].Value = (listFade[2].Value = rmsl.hold);
 				listUion[3].Value = (listFade[3].Value = rmsl.rels);
@@ -357,7 +357,7 @@ namespace WindowsFormsDSP
 				listFade[4].SetMaxMin(limit2.MaxPeakVolt, limit2.MinPeakVolt, limitStep[4], limit2.MaxPeakVolt + "V", limit2.MinPeakVolt + "V");
 				listFade[5].SetMaxMin(limit2.MaxPeakHold, limit2.MinPeakHold, limitStep[5], limit2.MaxPeakHold + "S", limit2.MinPeakHold * 1000f + "mS");
 				listFade[6].SetMaxMin(limit2.MaxPeakRele, limit2.MinPeakRele, limitStep[6], limit2.MaxPeakRele + "S", limit2.MinPeakRele * 1000f + "mS");
-				listUion[4].Value = (listFade[4].Value = (float)peak.volt);
+				listUion[4].Value = (listFade[4].Value = (float)peak.volt / PeakAv);
 				listUion[5].Value = (listFade[5].Value = peak.hold);
 				listUion[6].Value = (listFade[6].Value = peak.rels);
 				listFade[4].ReDraw();
@@ -682,7 +682,7 @@ namespace WindowsFormsDSP
 				{
 					return;
 				}
-				rmsl.atck = val;
+				rmsl.atck = num;
 				break;
 			case 2:
 				if (rmsl == null)
@@ -695,7 +695,7 @@ namespace WindowsFormsDSP
 				{
 					return;
 				}
-				rmsl.hold = val;
+				rmsl.hold = num;
 				break;
 			case 3:
 				if (rmsl == null)
@@ -708,7 +708,7 @@ namespace WindowsFormsDSP
 				{
 					return;
 				}
-				rmsl.rels = val;
+				rmsl.rels = num;
 				break;
 			case 4:
 				if (peak == null)
@@ -721,7 +721,7 @@ namespace WindowsFormsDSP
 				{
 					return;
 				}
-				peak.volt = val * PeakAv;
+				peak.volt = num * PeakAv;
 				break;
 			case 5:
 				if (peak == null)
@@ -734,7 +734,7 @@ namespace WindowsFormsDSP
 				{
 					return;
 				}
-				peak.hold = val;
+				peak.hold = num;
 				break;
 			case 6:
 				if (peak == null)
@@ -747,7 +747,7 @@ namespace WindowsFormsDSP
 				{
 					return;
 				}
-				peak.rels = val;
+				peak.rels = num;
 				break;
 			case 7:
 				if (damp == null)
@@ -760,7 +760,7 @@ namespace WindowsFormsDSP
 				{
 					return;
 				}
-				damp.rstc = val;
+				damp.rstc = num;
 				break;
 			}
 			// For clicks the button already toggled itself; only a message has to set it here.
@@ -1199,6 +1199,10 @@ namespace WindowsFormsDSP
 
 		private void ButtonFirlter_MouseMove(int index, bool en)
 		{
+			if (index != TimeIndex)
+			{
+				SetIndex(EventSource.First_, index);
+			}
 			SetEnab(EventSource.Second, en ? 1 : 0);
 		}
 
