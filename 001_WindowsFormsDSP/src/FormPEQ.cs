@@ -169,7 +169,7 @@ namespace WindowsFormsDSP
             }
             object o = GetPast();
             // Paste is enabled only when the held object has exactly the runtime type of ei.
-            btnPast.Enabled = o != null && o.GetType() == ei.GetType();
+            btnPast.Enabled = o != null && ei != null && o.GetType() == ei.GetType();
         }
         delegate void CallBackParaInt(int ch);
         private void ControlUpdata()
