@@ -88,8 +88,9 @@ namespace WindowsFormsDSP
         public void BtnAnalysis_Click(object sender, EventArgs e)
         {
             richTextBoxMessage.Clear();
-            // The previous preset is discarded at once, even if loading or model selection fails
-            // later.
+            // The previous preset is replaced at once. It is put back if loading fails, but not if
+            // model selection fails later.
+            DspdParaArea previousArea = storageArea;
             storageArea = new DspdParaArea();
             storageArea.SetIdent();
             XmlNode xmlNode_IC = null;
@@ -103,10 +104,12 @@ namespace WindowsFormsDSP
             {
                 xmlDoc.Load(strFilePath + strFileName);
             }
-            catch
+            catch (Exception ex)
             {
-                // A file that cannot be loaded ends the analysis with no message, and an empty
-                // storage area is left behind.
+                // A file that cannot be loaded ends the analysis with a message, and the previous
+                // storage area is put back.
+                storageArea = previousArea;
+                richTextBoxMessage.AppendText(ex.Message + "\n");
                 return;
             }
             //找到IC1对应的xmlnode
@@ -527,6 +530,10 @@ namespace WindowsFormsDSP
         {
             // The array is rebuilt first so that name edits made since the last update are
             // exported. The text copy uses CRLF line breaks.
+            if (storageArea == null)
+            {
+                return;
+            }
             storageArea.UpDataToArry();
             ImExportBinary ie = new ImExportBinary();
             ie.tag = storageArea.arry;
@@ -610,7 +617,7 @@ namespace WindowsFormsDSP
                 }
                 // Digits are collected from the 100 characters after "ADDR". Spaces are skipped
                 // and the first other non-digit stops the scan, so "ADDR 1 2;" gives "12".
-                string strNum, strNum1 = richTextBoxFileString.Text.Substring(idx + 4, 100);
+                string strNum, strNum1 = richTextBoxFileString.Text.Substring(idx + 4, Math.Min(100, richTextBoxFileString.Text.Length - idx - 4));
                 strNum = "";
                 foreach (char item in strNum1)
                 {
@@ -924,6 +931,10 @@ namespace WindowsFormsDSP
             int nLen = textBoxVer.Text.Length < DspdParaArea.Table.name0.length ? textBoxVer.Text.Length : DspdParaArea.Table.name0.length;
             string str = textBoxVer.Text.Substring(0, nLen);
             textBoxVer.Text = str;
+            if (storageArea == null)
+            {
+                return;
+            }
             storageArea.name0 = str;
             storageArea.UpDataToArry();
             DisplayStorageArea();
@@ -933,6 +944,10 @@ namespace WindowsFormsDSP
             int nLen = textBoxName1.Text.Length < DspdParaArea.Table.name1.length ? textBoxName1.Text.Length : DspdParaArea.Table.name1.length;
             string str = textBoxName1.Text.Substring(0, nLen);
             textBoxName1.Text = str;
+            if (storageArea == null)
+            {
+                return;
+            }
             storageArea.name1 = str;
             storageArea.UpDataToArry();
             DisplayStorageArea();
@@ -942,6 +957,10 @@ namespace WindowsFormsDSP
             int nLen = textBoxName2.Text.Length < DspdParaArea.Table.name2.length ? textBoxName2.Text.Length : DspdParaArea.Table.name2.length;
             string str = textBoxName2.Text.Substring(0, nLen);
             textBoxName2.Text = str;
+            if (storageArea == null)
+            {
+                return;
+            }
             storageArea.name2 = str;
             storageArea.UpDataToArry();
             DisplayStorageArea();
@@ -951,6 +970,10 @@ namespace WindowsFormsDSP
             int nLen = textBoxName3.Text.Length < DspdParaArea.Table.name3.length ? textBoxName3.Text.Length : DspdParaArea.Table.name3.length;
             string str = textBoxName3.Text.Substring(0, nLen);
             textBoxName3.Text = str;
+            if (storageArea == null)
+            {
+                return;
+            }
             storageArea.name3 = str;
             storageArea.UpDataToArry();
             DisplayStorageArea();
