@@ -215,8 +215,8 @@ namespace WindowsFormsDSP
             bypass = 0;
         }
         /// <summary>
-        /// Bypass is copied only from a GainBypass. From any other source, including another
-        /// GainMultFlag, it becomes 0. Bypass2, latency and modebtl are left as they are.
+        /// Bypass is copied from the source; a Gain has none, so it becomes 0. Bypass2, latency
+        /// and modebtl are left as they are.
         /// </summary>
         public override string Set(GainBass gs)
         {
@@ -234,7 +234,7 @@ namespace WindowsFormsDSP
                 delay = gs.delay;
                 mute = gs.mute;
                 phase = gs.phase;
-                bypass = (byte)(((gs as GainBypass) != null) ? (gs as GainBypass).bypass : 0);
+                bypass = gs.bypass;
             }
             return null;
         }
@@ -251,6 +251,9 @@ namespace WindowsFormsDSP
             if (mute != o.mute) return false;
             if (delay != o.delay) return false;
             if (phase != o.phase) return false;
+            GainMultFlag m = obj as GainMultFlag;
+            if (m != null)
+                return bypass == m.bypass;
             GainBypass g = obj as GainBypass;
             if (g != null)
                 return bypass == g.bypass;
