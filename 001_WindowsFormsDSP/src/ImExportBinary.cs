@@ -5,6 +5,7 @@ using System.Text;
 using System.IO;
 using System.Windows.Forms;
 using System.Text.RegularExpressions;
+using System.Globalization;
 using System.Data.SQLite;
 using System.Security.Cryptography;
 
@@ -60,6 +61,7 @@ namespace WindowsFormsDSP
         {
             this.path = path;
             this.name = name;
+            message = null;
             // Plain concatenation, so path must already end with a separator.
             string file = path + name;
             if (string.IsNullOrEmpty(file))
@@ -218,6 +220,7 @@ namespace WindowsFormsDSP
                 fs = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 br = new BinaryReader(fs);
                 long lenth = fi.Length;
+                message = null;
                 if (lenth == DsppSchmeArea.Size || lenth == DspxSchmeArea.Size) //DSPP、DSPX
                 {
                     len = (int)lenth;
@@ -352,6 +355,7 @@ namespace WindowsFormsDSP
                 fs = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 br = new BinaryReader(fs);
                 long lenth = fi.Length;
+                message = null;
                 if (lenth == DsppParaArea.SizeT || lenth == DsppParaArea.SizeP || lenth == DsppParaArea.SizeP25 ||
                     lenth == DspxParaArea.Size)
                 {
@@ -455,6 +459,7 @@ namespace WindowsFormsDSP
             OpenFileDialog open = new OpenFileDialog();
             open.Filter = Resource.EnvrFile;
             open.InitialDirectory = path;
+            message = null;
             open.ShowDialog();
             String file = open.FileName;
             if (string.IsNullOrEmpty(file))
@@ -527,6 +532,7 @@ namespace WindowsFormsDSP
         {
             this.path = path;
             this.name = name;
+            message = null;
             // Concatenated, so path must end with a separator. path values set by the other
             // methods do not.
             string file = path + name;
@@ -843,6 +849,7 @@ namespace WindowsFormsDSP
                 fs = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 br = new BinaryReader(fs);
                 long lenth = fi.Length;
+                message = null;
                 // The (int) cast limits this to files under 2 GB.
                 this.tag = br.ReadBytes((int)lenth);
             }
@@ -976,12 +983,12 @@ namespace WindowsFormsDSP
             content = content.Replace("\n\r", "\n");
             content = content.Replace(",", "\n");
             //尝试解析采样率
-            int rate_temp = rate;
+            double rate_temp = rate;
             // Picks up a header such as "Sample Rate:48KHz" from ExportFIR. The digits are kHz, so
             // 48 becomes 48000. When nothing matches, rate stays unchanged.
-            if(int.TryParse(Regex.Match(content, "(?<=Sample [R|r]ate:)[0-9]+").Value, out rate_temp ))
+            if(double.TryParse(Regex.Match(content, "(?<=Sample [R|r]ate:)[0-9]+(\\.[0-9]+)?").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out rate_temp ))
             {
-                rate = rate_temp * 1000 ;
+                rate = (int)Math.Round(rate_temp * 1000);
             }
             // Tokens that do not parse as numbers, such as the header or blank lines, are skipped
             // silently.
@@ -991,9 +998,9 @@ namespace WindowsFormsDSP
             {
                 try
                 {
-                    // double.Parse uses the current culture, so the decimal separator depends on
-                    // the locale.
-                    double f = double.Parse(arr[i]);
+                    // double.Parse uses the invariant culture, so the decimal separator is always
+                    // a dot.
+                    double f = double.Parse(arr[i], CultureInfo.InvariantCulture);
                     // Inserting at the front reverses the file order. ExportFIR writes the taps
                     // reversed as well, so a round trip keeps the array order.
                     list.Insert(0, f);
@@ -1050,10 +1057,10 @@ namespace WindowsFormsDSP
                     i = t;
                 }
                 if (flag)
-                    list.Insert(0, string.Format("{0:F16}", values[t]));
+                    list.Insert(0, string.Format(CultureInfo.InvariantCulture, "{0:F16}", values[t]));
             }
             // The header is prepended last so it comes first. The tap count is values.Length - i.
-            list.Insert(0, string.Format("Taps:{0} - Sample Rate:{1}KHz",
+            list.Insert(0, string.Format(CultureInfo.InvariantCulture, "Taps:{0} - Sample Rate:{1}KHz",
                 values.Length - i, rate/1000.0));
             string str = string.Join("\r\n", list);
             try
@@ -1138,6 +1145,7 @@ namespace WindowsFormsDSP
             catch (Exception e1)
             {
                 this.message = e1.Message;
+                return false;
             }
             finally
             {
@@ -1150,8 +1158,8 @@ namespace WindowsFormsDSP
                 if (fs != null)
                     fs.Dispose();
             }
-            // message is replaced here after the read, so an exception text stored above does not
-            // reach the caller.
+            // message is replaced here only after a successful read; a failed read has already
+            // returned false.
             message = "文件已导入：" + file + "\n";
             name = Path.GetFileName(file);
             path = Path.GetDirectoryName(file);
