@@ -366,7 +366,7 @@ namespace WindowsFormsDSP
             if (opar != null)
             {
                 AddArrayNode(node, "FilterHLC" + 0.ToString(), opar.FtArryHL[0].GetBytes());
-                AddArrayNode(node, "FilterHLC" + 1.ToString(), opar.FtArryHL[0].GetBytes());
+                AddArrayNode(node, "FilterHLC" + 1.ToString(), opar.FtArryHL[1].GetBytes());
                 if (opar.fir != null)
                 {
                     AddArrayNode(node, "Fir", opar.fir.GetBytes());
