@@ -207,8 +207,8 @@ namespace WindowsFormsDSP
         }
         public override int GetHashCode()
         {
-            // Uses the hash of a new array, so equal objects do not get equal hash codes.
-            return GetBytes().GetHashCode();
+            // Combines the fields compared by Equals, so equal objects get equal hash codes.
+            return unchecked(((enable * 31 + volt.GetHashCode()) * 31 + rels.GetHashCode()) * 31 + hold.GetHashCode());
         }
     }
 }
