@@ -222,8 +222,20 @@ namespace WindowsFormsDSP
         }
         public override int GetHashCode()
         {
-            // Hash of a new array, so it does not follow Equals.
-            return GetBytes().GetHashCode();
+            // Hash of the same fields Equals compares; start is left out.
+            unchecked
+            {
+                int h = enable;
+                h = h * 31 + FloatHash(powr);
+                h = h * 31 + FloatHash(atck);
+                h = h * 31 + FloatHash(rels);
+                h = h * 31 + FloatHash(hold);
+                return h;
+            }
+        }
+        private static int FloatHash(float v)
+        {
+            return v == 0f ? 0 : v.GetHashCode();
         }
     }
 }
