@@ -262,7 +262,7 @@ namespace WindowsFormsDSP {
 			Icon = PublicVar.Icon_Big;
 
 			// Hidden buttons are dropped so the default button index counts only visible buttons.
-			listBtn.RemoveAll(b => !b.Visible);
+			listBtn.RemoveAll(b => b.DialogResult == DialogResult.None);
 
 			// button3 is the focus fallback when the asked-for default button index is past the
 			// visible ones.
