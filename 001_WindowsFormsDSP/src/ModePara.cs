@@ -116,6 +116,9 @@ namespace WindowsFormsDSP
 
             if (mode.calibration != null)
             { calibration = mode.calibration.Clone() as Calibration; }
+            ExternCalibration = mode.ExternCalibration;
+            if (mode.outMode != null)
+            { outMode = new DspOutMode { Code = mode.outMode.Code }; }
 
             return;
         }
@@ -211,7 +214,7 @@ namespace WindowsFormsDSP
             else if (formn != null && mixerr != null)
             { mixerr.Set(formn, out string mat, out string eat); tips += mat; errr += eat; }
             else
-            { tips += string.Format("混音器/信号路由 源={0} 目标={1}\n", ms.mixer.GetType(), mixer?.GetType()); }
+            { tips += string.Format("混音器/信号路由 源={0} 目标={1}\n", ms.mixer?.GetType(), mixer?.GetType()); }
 
             // Calibration is merged only when both modes have one. If only one side has it, a tip
             // is added instead.
