@@ -41,7 +41,19 @@ namespace WindowsFormsDSP
 
         private static Type getObjectType(string dllFile, string objFullName)
         {
-            Assembly asm = Assembly.LoadFile(dllFile);
+            Assembly asm;
+            try
+            {
+                asm = Assembly.LoadFile(dllFile);
+            }
+            catch (BadImageFormatException)
+            {
+                return null;
+            }
+            catch (FileLoadException)
+            {
+                return null;
+            }
             Type type = asm.GetType(objFullName);
             if (type != null)
             {
