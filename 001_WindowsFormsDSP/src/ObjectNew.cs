@@ -474,7 +474,7 @@ namespace WindowsFormsDSP
             FilterDEQ[] feqData = this.FtArryDEQ;
             // Copies up to the shorter of the two arrays. Extra DEQ filters on this channel keep
             // their values.
-            int count = eqData.Length < feqData.Length ? eqData.Length : feqData.Length;
+            int count = feqData == null ? 0 : (eqData.Length < feqData.Length ? eqData.Length : feqData.Length);
             for (int i = 0; i < count; i++)
             {
                 feqData[i].Set(eqData[i]);
