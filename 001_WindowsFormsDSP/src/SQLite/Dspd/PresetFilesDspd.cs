@@ -291,10 +291,9 @@ public static bool SetPresetSchme(PresetRecordDspd record)
 
     cmd.CommandText = SqlCommand;
     cmd.CommandType = System.Data.CommandType.Text;
-    var rs = cmd.ExecuteReader();
-    // An UPDATE yields no rows, so this reports whether a result row was read rather than whether
-    // a row was changed.
-    return(rs != null&&rs.Read());
+    var rs = cmd.ExecuteNonQuery();
+    // Reports whether at least one row was changed.
+    return rs>0;
 }
 /// <summary>
 /// Writes only CRCA for the row with record.ID, in the same four-digit hex form.
@@ -306,8 +305,13 @@ public static bool SetPresetCRCA(PresetRecordDspd record)
     SqlCommand += string.Format("       {0}='{1:X04}'", ColCRCA, record.CRCA);
     SqlCommand += string.Format(" WHERE {0}='{1}'", ColIDNo, record.ID);
 
-    var rs = sql.ExecuteQuery(SqlCommand);
-    return(rs != null&&rs.Read());
+    var cmd = sql.GetCommand();
+    if(cmd==null)
+        return false;
+    cmd.CommandText = SqlCommand;
+    cmd.CommandType = System.Data.CommandType.Text;
+    var rs = cmd.ExecuteNonQuery();
+    return rs>0;
 }
 
 /// <summary>
