@@ -191,6 +191,8 @@ namespace WindowsFormsDSP
                         while (true)
                         {
                             DeviceEntity entity = WorkBox.ListBtn[index];
+                            EntityMouse = entity;
+                            break;
                         }
                     }
                     break;
@@ -418,6 +420,8 @@ namespace WindowsFormsDSP
 
                 // A locked preset asks for the password before it is copied; the preset number is
                 // shown 1-based, and cancelling leaves the clipboard unchanged.
+                if (para == null)
+                    return;
                 if (para.locked.Key)
                 {
                     System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(PublicVar.Language);
