@@ -114,7 +114,7 @@ namespace WindowsFormsDSP
 
                 pen.DashStyle = borderStyle;
                 //x、y、宽度、高度
-                e.Graphics.DrawRectangle(pen, e.ClipRectangle.Left, e.ClipRectangle.Top, this.Width - 1, this.Height - 1);
+                e.Graphics.DrawRectangle(pen, 0, 0, this.Width - 1, this.Height - 1);
 				
 				
 				
