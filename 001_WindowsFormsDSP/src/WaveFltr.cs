@@ -1175,14 +1175,12 @@ namespace WindowsFormsDSP
                 phase = new double[num];
             }
             enable = (fir.enable == 1);
-            // When enabled, the computed response goes to local arrays and gain_/phase are left
-            // unchanged. Only HnDsp is refreshed, reversed.
+            // When enabled, the computed response goes to gain_/phase, and HnDsp is refreshed,
+            // reversed.
             if (enable)
             {
                 CalcHn(ref fir, ref fir.HnCac);
-                double[] wave = new double[PictureBoxFilter.xnum + 1];
-                double[] wave2 = new double[PictureBoxFilter.xnum + 1];
-                FirAlgorithm.CalcGainPhaseParallel(ref fir.HnCac, fs, PictureBoxFilter.FrequStar, PictureBoxFilter.FrequStop, PictureBoxFilter.xnum, ref wave, ref wave2);
+                FirAlgorithm.CalcGainPhaseParallel(ref fir.HnCac, fs, PictureBoxFilter.FrequStar, PictureBoxFilter.FrequStop, PictureBoxFilter.xnum, ref gain_, ref phase);
                 for (int i = 0; i < fir.Count; i++)
                 {
                     fir.HnDsp[i] = fir.HnCac[fir.Count - 1 - i];
