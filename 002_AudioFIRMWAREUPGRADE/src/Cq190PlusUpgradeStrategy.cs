@@ -207,7 +207,7 @@ namespace Audio_FIRMWARE_UPGRADE
             log("========== 授权密钥生成 ==========");
             log("UID: " + uid);
             log("UID 字节: " + BitConverter.ToString(uidBytes));
-            log(string.Format("SECRET: 0x{0:X8}", AuthKeyGenerator.DEFAULT_SECRET));
+            log("SECRET: ********");
             log("授权密钥: " + AuthKeyGenerator.FormatAuthKey(authKey));
             log("==================================");
 
