@@ -59,6 +59,12 @@ namespace Audio_FIRMWARE_UPGRADE
                 throw new InvalidOperationException("串口未打开");
             }
 
+            if (_cancellationTokenSource.IsCancellationRequested)
+            {
+                _cancellationTokenSource = new CancellationTokenSource();
+            }
+            cancellationToken = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, _cancellationTokenSource.Token).Token;
+
             try
             {
                 OnLogMessage("========== 开始Ymodem文件传输 ==========");
