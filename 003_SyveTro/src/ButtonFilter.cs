@@ -269,8 +269,8 @@ namespace SyveTro
             g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
             g.Clear(this.BackColor);
             // The track starts 240 px from the left and stops 50 px before the right edge; a
-            // client width under 290 gives a negative width.
-            Rectangle track = new Rectangle(240, 45, this.ClientRectangle.Width - 240 - 50, 10);
+            // narrower client area keeps the track at least 1 px wide.
+            Rectangle track = new Rectangle(240, 45, Math.Max(1, this.ClientRectangle.Width - 240 - 50), 10);
             // Stored for the mouse handlers, so hit-testing stays at zero until the first paint.
             TrackRectangle = track;
 
