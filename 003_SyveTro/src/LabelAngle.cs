@@ -103,7 +103,6 @@ namespace SyveTro
                 g.DrawRectangle(p, 0, 0, Width - 1, Height - 1);
             }
 
-            g.Dispose();
             p.Dispose();
         }
 
