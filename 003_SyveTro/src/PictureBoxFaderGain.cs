@@ -438,11 +438,10 @@ namespace SyveTro
                 y = StarY;
             if (y > StopY)
                 y = StopY;
-            if (Fader.Y != y)
-            {
-                Fader.Y = y;
-                ReDraw();
-            }
+            if (Fader.Y == y)
+                return;
+            Fader.Y = y;
+            ReDraw();
             // Keyboard moves use the same pixel-to-value rounding as dragging, so both give the
             // same step values.
             float v = (Max - (float)(y - StarY) / (float)(StopY - StarY) * (Max - Min));//计算出新的值
@@ -452,6 +451,7 @@ namespace SyveTro
             {
                 value = v;
                 panel_A.Value = v;
+                panel_B.Value = v;
                 if (ValueChange != null)
                     ValueChange(Group,Chan,Code, v);
             }
