@@ -70,10 +70,9 @@ namespace MatrixUpdate
                     string fileName = saveDlg.FileName;
                     CommLibrary.IOBinaryOperation.WriteBinaryToFile(fileName, XCoreData.coreData.m_dspRead);
                 }
-                // The button is re-enabled only when the user chooses to save. Answering No leaves
-                // it disabled after a read.
-                readDSPBtn.IsEnabled = true;
             }
+            // The button is re-enabled whichever answer the user gives.
+            readDSPBtn.IsEnabled = true;
         }
 
         public void updateDeviceInfo(CommLibrary.CDeviceInfo dev)
@@ -130,6 +129,7 @@ namespace MatrixUpdate
 
         private void Window_Closing(object sender, CancelEventArgs e)
         {
+            m_MsgRecver.WndProc -= WindowMsg_recevierWndProc;
             // Setting DialogResult closes the window and returns true to ShowDialog; it throws if
             // the form was opened with Show.
             DialogResult = true;
