@@ -239,6 +239,8 @@ namespace MatrixUpdate
                 {
                     thisbutton.Content = "Connnect";
                     NetCilent.netCilent.disConnect();
+                    if (connectionType == Device_AccesType.Device_Com)
+                        ComCilent.comCilent.disConnect();
                     XCover.setLedStatus(XCover.LED_Status.led_default, this.StatusLed);
                     System.Diagnostics.Debug.WriteLine("socket disconnnect now");
                 }
@@ -419,7 +421,7 @@ namespace MatrixUpdate
             {
                 CDeviceInfo tempdevinfo = new CDeviceInfo();
                 // The name and version reads go up to index 31, so at least 32 bytes are required.
-                if (Package.Count > 30)
+                if (Package.Count > 31)
                 {
                     System.Diagnostics.Debug.WriteLine("devinfo new is no NULL,so continue..below...pp length is {0}.  CMD is {1}.", Package.Count, cmd);
                     tempdevinfo.devProv.pMachineID = (ushort)((Package[11] << 8) + Package[12]);
@@ -625,7 +627,7 @@ namespace MatrixUpdate
             if (operate_mod == 0xFFFF)
             {
                 CDeviceInfo tempdevinfo = new CDeviceInfo();
-                if (Package.Count > 30)
+                if (Package.Count > 31)
                 {
                     System.Diagnostics.Debug.WriteLine("devinfo new is no NULL,so continue..below...pp length is {0}.  CMD is {1}.", Package.Count, cmd);
                     tempdevinfo.devProv.pMachineID = (ushort)((Package[11] << 8) + Package[12]);
@@ -792,8 +794,13 @@ namespace MatrixUpdate
             if (rpinfo.RouterStyle != Device_AccesType.Device_Com && rpinfo.RouterAddr != IPProces.getIPAddress())
             {
                 connectionType = Device_AccesType.Device_Lan;
-                connevtIp.Add(rpinfo.RouterAddr);
-                ConnectToDecideIP(connevtIp.Count - 1);
+                int scanIndex = connevtIp.Count;
+                for (int i = 0; i < deviceScaner.scanedIpList.Count; i++)
+                    if (deviceScaner.scanedIpList[i].RouterAddr == rpinfo.RouterAddr) { scanIndex = i; break; }
+                while (connevtIp.Count <= scanIndex)
+                    connevtIp.Add("");
+                connevtIp[scanIndex] = rpinfo.RouterAddr;
+                ConnectToDecideIP(scanIndex);
                 IProuterInfo = rpinfo;
                 return;
             }
@@ -887,9 +894,8 @@ namespace MatrixUpdate
                         return;
                     }
                     // A frame is complete only when the count reaches the stated length and its
-                    // last byte is 0x55. If the last byte differs, bytes keep being added past the
-                    // length and the frame never completes until a later mismatch; nothing here
-                    // clears it.
+                    // last byte is 0x55. If the last byte differs, the buffer is discarded once
+                    // the count reaches the stated length.
                     if (m_recCmd.Count() == length && m_recCmd[length -1] == 0x55)
                     {
                         int cmd = m_recCmd[9] * 256 + m_recCmd[10];
@@ -897,6 +903,10 @@ namespace MatrixUpdate
                         // convertData runs synchronously on the receive thread with the shared
                         // buffer itself, so the buffer is cleared only after parsing returns.
                         convertData(m_recCmd);
+                        m_recCmd.Clear();
+                    }
+                    else if (m_recCmd.Count() >= length)
+                    {
                         m_recCmd.Clear();
                     }
                 }
