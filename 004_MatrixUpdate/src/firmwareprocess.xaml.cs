@@ -562,6 +562,8 @@ namespace MatrixUpdate
 			// Removing with a new delegate works because delegate equality compares target and
 			// method.
 			m_MsgRecver.WndProc -= new EventHandler<MessageEventArgs>(WindowMsg_recevierWndProc);
+			rclock.countDownEvent -= new ReverClock.clockCountDown(clockCountDown);
+			rclock.clockOverEvent -= new ReverClock.clockOver(clockOverProces);
 
             clearTimer(); //Clear Download Timer
 
@@ -661,7 +663,7 @@ namespace MatrixUpdate
 								UpdateInfo("MCU2 firmware updating successfully....");
                                 System.Diagnostics.Debug.WriteLine("at the finally the device id is  {0}", XCoreData.coreData.Device_ID);
                                 /*begin update the DSP Firmware*/
-                                if (XCoreData.coreData.firmware_loaded[FinalConst.FVM_MCUI])
+                                if (XCoreData.coreData.firmware_loaded[FinalConst.FVM_FIRMWARE_DSP])
                                 {
                                     // The DSP reset goes to backDevice_ID, not the MCU2 id set in
                                     // sendcmd_MCU1763.
