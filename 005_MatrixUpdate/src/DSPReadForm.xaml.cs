@@ -70,10 +70,10 @@ namespace MatrixUpdate
                     string fName = saveDlg.FileName;
                     IOBinaryOperation.WriteBinaryToFile(fName, XCoreData.coreData.m_dspRead);
                 }
-                // The read button is re-enabled only when Yes is chosen, whether or not a file was
-                // saved.
-                readDSPBtn.IsEnabled = true;
             }
+            // The read button is re-enabled whatever is chosen, whether or not a file was
+            // saved.
+            readDSPBtn.IsEnabled = true;
         }
 
         public void updateDeviceInfo(CDeviceInfo dev)
@@ -140,6 +140,7 @@ namespace MatrixUpdate
         private SaveFileDialog saveDlg = new SaveFileDialog();
         private void Window_Closing(object sender, CancelEventArgs e)
         {
+            m_MsgRecver.WndProc -= new EventHandler<MessageEventArgs>(WindowMsg_recevierWndProc);
             // Setting DialogResult is only valid when the form was opened with ShowDialog;
             // otherwise it throws.
             DialogResult = true;
