@@ -596,6 +596,8 @@ namespace MatrixUpdate
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             m_MsgRecver.WndProc -= WindowMsg_recevierWndProc;
+            rclock.countDownEvent -= new CommLibrary.ReverClock.clockCountDown(clockCountDown);
+            rclock.clockOverEvent -= new CommLibrary.ReverClock.clockOver(clockOverProces);
             // This stops and disposes the resend timer, so it cannot fire after the window has
             // gone.
             clearTimer();
@@ -704,7 +706,7 @@ namespace MatrixUpdate
                                 UpdateInfo("MCU2 firmware updating successfully....");
 
                                 Debug.WriteLine("at the finally the device id is  {0}", XCoreData.coreData.Device_ID);
-                                if (XCoreData.coreData.firmware_loaded[0])
+                                if (XCoreData.coreData.firmware_loaded[XCoreData.coreData.FW_FileIndex])
                                 {
 
                                     // The device id that sendcmd_MCU1763 replaced is restored
@@ -712,9 +714,9 @@ namespace MatrixUpdate
                                     XCoreData.coreData.Device_ID = XCoreData.coreData.backDevice_ID;
                                     int appid = (int)XCoreData.coreData.APP_ID;
                                     int devid = (int)XCoreData.coreData.Device_ID;
-                                    // The DSP reset always sends image 1's segment count minus
-                                    // one, whatever FW_FileIndex is.
-                                    int dspSegments = XCoreData.coreData.firmware_segment[1] - 1;
+                                    // The DSP reset sends the segment count of the image chosen
+                                    // by FW_FileIndex, minus one.
+                                    int dspSegments = XCoreData.coreData.firmware_segment[XCoreData.coreData.FW_FileIndex] - 1;
                                     CMDSender.sendCMD_DSP_GotoRest(appid, devid, dspSegments);
                                     lbprecent.Text = "";
                                     UpdateInfo("Begin update DSP firmware now...");
