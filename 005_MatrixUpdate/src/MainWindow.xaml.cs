@@ -1143,12 +1143,17 @@ XCoreData.coreData.Device_ID, cmd, Package.Count);
         private void onScanChanged(object sender, RouterInfo rpinfo, EventArgs e)
         {
             // Every LAN reply except this machine's own address gets a probe, indexed by its
-            // position in connevtIp.
+            // position in the scanner's list; connevtIp holds its address at the same index.
             if (rpinfo.RouterStyle != Device_AccesType.Device_Com && rpinfo.RouterAddr != IPProces.getIPAddress())
             {
                 connectionType = Device_AccesType.Device_Lan;
-                connevtIp.Add(rpinfo.RouterAddr);
-                ConnectToDecideIP(connevtIp.Count - 1);
+                int scanIndex = connevtIp.Count;
+                for (int i = 0; i < deviceScaner.scanedIpList.Count; i++)
+                    if (deviceScaner.scanedIpList[i].RouterAddr == rpinfo.RouterAddr) { scanIndex = i; break; }
+                while (connevtIp.Count <= scanIndex)
+                    connevtIp.Add("");
+                connevtIp[scanIndex] = rpinfo.RouterAddr;
+                ConnectToDecideIP(scanIndex);
                 IProuterInfo = rpinfo;
             }
             else if (rpinfo.RouterStyle == Device_AccesType.Device_Com && COMrouterInfo == null)
@@ -1517,7 +1522,9 @@ XCoreData.coreData.Device_ID, cmd, Package.Count);
                 XCoreData.coreData.Device_ID = (ushort)SelDeviceID;
 
 
-                XCoreData.coreData.APP_ID = 33; //select dev is device
+                // LA_AMP102LCD has no image of its own in FIRMWARE_Files; it keeps the LA_AMP102 id.
+                if (XCoreData.coreData.APP_ID == FinalConst.LA_AMP102LCD_APP_ID)
+                    XCoreData.coreData.APP_ID = FinalConst.LA_AMP102_APP_ID;
 
             }
 
