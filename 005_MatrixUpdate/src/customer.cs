@@ -3,7 +3,7 @@ using System.ComponentModel;
 
 namespace MatrixUpdate
 {
-    public class customer : INotifyCollectionChanged
+    public class customer : INotifyCollectionChanged, INotifyPropertyChanged
     {
         private string c;
 
