@@ -119,5 +119,33 @@ namespace Tests
             Assert.Null(CalcParaDspd.CheckArry(CalcParaDspd.CalcDspd3004Array));
             Assert.Null(CalcParaDspd.CheckArry(CalcParaDspd.CalcDsplLiteModArray));
         }
+
+        [Fact]
+        public void CalcBlockGivesBackItsFloatWeights()
+        {
+            // The block a device answers: its two weights are 4-byte floats, about 0.98 and 0.999.
+            CalcParaDspd calc = new CalcParaDspd();
+            Buffer.BlockCopy(CalcParaDspd.CalcDspd3004Array, 0, calc.arry, 0, CalcParaDspd.Size);
+            Assert.Null(calc.ArryToData());
+            Assert.Equal(0.98, calc.S1E_weight, 3);
+            Assert.Equal(0.999, calc.S2E_weight, 3);
+            calc.UpDataToArry();
+            Assert.Equal(CalcParaDspd.CalcDspd3004Array, calc.arry);
+        }
+
+        [Fact]
+        public void LowShelfBandsGiveTheirDesignedCoefficients()
+        {
+            // At 0 dB the ML shelf passes the signal unchanged: its numerator is its denominator.
+            FilterIIR ml = new FilterIIR { code = (ushort)PEQcode.LowShelvingML, f0 = 100, enable = 1 };
+            DspAlgorithm.CalcAB(ml, 48000);
+            for (int i = 0; i < 3; i++)
+                Assert.Equal(ml.ABdsp_.a[i], ml.ABdsp_.b[i], 9);
+            // The MH shelf has a double pole p, so its denominator is 1, -2p, p*p.
+            FilterIIR mh = new FilterIIR { code = (ushort)PEQcode.LowShelvingMH, f0 = 100, gain = 6, enable = 1 };
+            DspAlgorithm.CalcAB(mh, 48000);
+            double p = -mh.ABdsp_.a[1] / 2;
+            Assert.Equal(p * p, mh.ABdsp_.a[2], 9);
+        }
     }
 }

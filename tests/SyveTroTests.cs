@@ -158,6 +158,28 @@ namespace Tests
         }
 
         [Fact]
+        public void PictureBoxFaderGainMovesOnlyOnItsArrowKeys()
+        {
+            PictureBoxFaderGain gain = new PictureBoxFaderGain { MinimumSize = new Size(113, 250) };
+            gain.SetMaxMin(6f, -40f, 0.1f, 0, "{0:0.#}{1}", "dB", "dB");
+            var got = new List<float>();
+            gain.ValueChange = (g, ch, code, v) => got.Add(v);
+            using (Host(gain))
+            {
+                // A value typed in an entry box stays while another key is pressed.
+                gain.Value = -3.3f;
+                Raise(gain, "OnKeyDown", new KeyEventArgs(Keys.Left));
+                Assert.Empty(got);
+                Assert.Equal(-3.3f, gain.Value);
+                // Down moves the knob, and both entry boxes show where it went.
+                Raise(gain, "OnKeyDown", new KeyEventArgs(Keys.Down));
+                Assert.Single(got);
+                PanelBtnUion b = (PanelBtnUion)typeof(PictureBoxFaderGain).GetField("panel_B", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(gain);
+                Assert.Equal(got[0], b.Value);
+            }
+        }
+
+        [Fact]
         public void PanelFilterMakesButtonsAndReportsTheirIndex()
         {
             PanelFilter p = new PanelFilter();
