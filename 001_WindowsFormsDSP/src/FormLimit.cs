@@ -357,7 +357,7 @@ namespace WindowsFormsDSP
 				listFade[4].SetMaxMin(limit2.MaxPeakVolt, limit2.MinPeakVolt, limitStep[4], limit2.MaxPeakVolt + "V", limit2.MinPeakVolt + "V");
 				listFade[5].SetMaxMin(limit2.MaxPeakHold, limit2.MinPeakHold, limitStep[5], limit2.MaxPeakHold + "S", limit2.MinPeakHold * 1000f + "mS");
 				listFade[6].SetMaxMin(limit2.MaxPeakRele, limit2.MinPeakRele, limitStep[6], limit2.MaxPeakRele + "S", limit2.MinPeakRele * 1000f + "mS");
-				listUion[4].Value = (listFade[4].Value = (float)peak.volt / PeakAv);
+				listUion[4].Value = (listFade[4].Value = peak.volt / PeakAv);
 				listUion[5].Value = (listFade[5].Value = peak.hold);
 				listUion[6].Value = (listFade[6].Value = peak.rels);
 				listFade[4].ReDraw();
@@ -396,7 +396,7 @@ namespace WindowsFormsDSP
 			listFade[0].SetMaxMin(limit.MaxRmslPowr, limit.MinRmslPowr, limitStep[0], limit.MaxRmslPowr + "W", limit.MinRmslPowr + "W");
 			listFade[4].SetMaxMin(limit.MaxPeakVolt, limit.MinPeakVolt, limitStep[4], limit.MaxPeakVolt + "V", limit.MinPeakVolt + "V");
 			listUion[0].Value = (listFade[0].Value = rmsl.powr / Rms_Av);
-			listUion[4].Value = (listFade[4].Value = (float)peak.volt / PeakAv);
+			listUion[4].Value = (listFade[4].Value = peak.volt / PeakAv);
 			listFade[0].ReDraw();
 			listFade[4].ReDraw();
 		}
