@@ -85,27 +85,27 @@ namespace MatrixUpdate
 
             lab0.Text += XCoreData.coreData.m_fileWareVer[0];
             // An APP_ID not listed here leaves the label as "DEVICE TYPE: ".
-            if (XCoreData.coreData.APP_ID == 34)//RDNet
+            if (XCoreData.coreData.APP_ID == FinalConst.RD_NET_APP_ID)//RDNet
             {
                 labM.Text = "DEVICE TYPE: RDNet";
             }
-            if (XCoreData.coreData.APP_ID == 33)//DSP380
+            if (XCoreData.coreData.APP_ID == FinalConst.LA_AMP102_APP_ID)//DSP380
             {
                 labM.Text = "DEVICE TYPE: DSP380/DSP380S";
             }
-            if (XCoreData.coreData.APP_ID == 35)
+            if (XCoreData.coreData.APP_ID == FinalConst.LA_AMP104_APP_ID)
             {
                 labM.Text = "DEVICE TYPE: DSP390";
             }
-            if (XCoreData.coreData.APP_ID == 36)//DSP240
+            if (XCoreData.coreData.APP_ID == FinalConst.LA_AMP204_APP_ID)//DSP240
             {
                 labM.Text = "DEVICE TYPE: DSP240";
             }
-            if (XCoreData.coreData.APP_ID == 38)//HQ390
+            if (XCoreData.coreData.APP_ID == FinalConst.LA_AMP104LCD_APP_ID)//HQ390
             {
                 labM.Text = "DEVICE TYPE: HQ390";
             }
-            if (XCoreData.coreData.APP_ID == 39)//DSP240LCD
+            if (XCoreData.coreData.APP_ID == FinalConst.LA_AMP204LCD_APP_ID)//DSP240LCD
             {
                 labM.Text = "DEVICE TYPE: DSP240LCD";
             }
@@ -482,9 +482,9 @@ namespace MatrixUpdate
             // The APP_ID and the button pick which of the 11 firmware images to use. APP_ID 34
             // always uses image 0 whichever button is pressed, and an APP_ID not listed here also
             // falls back to 0.
-            if (XCoreData.coreData.APP_ID == 34)
+            if (XCoreData.coreData.APP_ID == FinalConst.RD_NET_APP_ID)
                 firmware_set_index = 0;
-            if (XCoreData.coreData.APP_ID == 33)
+            if (XCoreData.coreData.APP_ID == FinalConst.LA_AMP102_APP_ID)
             {
                 if (btn.Name == "CommonUpdateBtn")
                     firmware_set_index = 1;
@@ -493,7 +493,7 @@ namespace MatrixUpdate
             }
                
 
-           if (XCoreData.coreData.APP_ID == 35)
+           if (XCoreData.coreData.APP_ID == FinalConst.LA_AMP104_APP_ID)
             {
                 if (btn.Name == "CommonUpdateBtn")
                     firmware_set_index = 3;
@@ -501,7 +501,7 @@ namespace MatrixUpdate
                     firmware_set_index = 4;
             }
 
-           if (XCoreData.coreData.APP_ID == 36)
+           if (XCoreData.coreData.APP_ID == FinalConst.LA_AMP204_APP_ID)
             {
                 if (btn.Name == "CommonUpdateBtn")
                     firmware_set_index = 5;
@@ -509,7 +509,7 @@ namespace MatrixUpdate
                     firmware_set_index = 6;
             }
             //hq390  index here
-           if (XCoreData.coreData.APP_ID == 38)//HQ390
+           if (XCoreData.coreData.APP_ID == FinalConst.LA_AMP104LCD_APP_ID)//HQ390
             {
                 if (btn.Name == "CommonUpdateBtn")
                     firmware_set_index = 7;
@@ -517,7 +517,7 @@ namespace MatrixUpdate
                     firmware_set_index = 8;
             }
 
-            if (XCoreData.coreData.APP_ID == 39)
+            if (XCoreData.coreData.APP_ID == FinalConst.LA_AMP204LCD_APP_ID)
             {
                 if (btn.Name == "CommonUpdateBtn")
                     firmware_set_index = 9;

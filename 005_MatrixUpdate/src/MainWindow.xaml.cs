@@ -1327,13 +1327,13 @@ XCoreData.coreData.Device_ID, cmd, Package.Count);
                 // Row 0 is the hub itself. It is addressed as device 256 with app id 34, the same
                 // device id EnterIAPBtn_Click resets.
                 SelDeviceID = 256;
-                XCoreData.coreData.APP_ID = 34;
+                XCoreData.coreData.APP_ID = FinalConst.RD_NET_APP_ID;
 
                 XCoreData.coreData.Device_ID = (ushort)SelDeviceID;
             }
             else
             {
-                XCoreData.coreData.APP_ID = 33; //resev
+                XCoreData.coreData.APP_ID = FinalConst.LA_AMP102_APP_ID; //resev
 
 
 
@@ -1341,180 +1341,180 @@ XCoreData.coreData.Device_ID, cmd, Package.Count);
                 {
                     SelDeviceID = startIndex + 1;
                     if (DevAppId[0] == 2)
-                        XCoreData.coreData.APP_ID = 35;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP104_APP_ID;
                     if (DevAppId[0] == 3)
-                        XCoreData.coreData.APP_ID = 36;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP204_APP_ID;
                     if (DevAppId[0] == 4)
-                        XCoreData.coreData.APP_ID = 37;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP102LCD_APP_ID;
                     if (DevAppId[0] == 5)
-                        XCoreData.coreData.APP_ID = 38;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP104LCD_APP_ID;
                     if (DevAppId[0] == 6)
-                        XCoreData.coreData.APP_ID = 39;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP204LCD_APP_ID;
                 }
 
                 if (btn.Name == "DevUpgrade2")
                 {
                     SelDeviceID = startIndex + 2;
                     if (DevAppId[1] == 2)
-                        XCoreData.coreData.APP_ID = 35;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP104_APP_ID;
                     if (DevAppId[1] == 3)
-                        XCoreData.coreData.APP_ID = 36;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP204_APP_ID;
                     if (DevAppId[1] == 4)
-                        XCoreData.coreData.APP_ID = 37;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP102LCD_APP_ID;
                     if (DevAppId[1] == 5)
-                        XCoreData.coreData.APP_ID = 38;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP104LCD_APP_ID;
                     if (DevAppId[1] == 6)
-                        XCoreData.coreData.APP_ID = 39;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP204LCD_APP_ID;
                 }
 
                 if (btn.Name == "DevUpgrade3")
                 {
                     SelDeviceID = startIndex + 3;
                     if (DevAppId[2] == 2)
-                        XCoreData.coreData.APP_ID = 35;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP104_APP_ID;
                     if (DevAppId[2] == 3)
-                        XCoreData.coreData.APP_ID = 36;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP204_APP_ID;
                     if (DevAppId[2] == 4)
-                        XCoreData.coreData.APP_ID = 37;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP102LCD_APP_ID;
                     if (DevAppId[2] == 5)
-                        XCoreData.coreData.APP_ID = 38;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP104LCD_APP_ID;
                     if (DevAppId[2] == 6)
-                        XCoreData.coreData.APP_ID = 39;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP204LCD_APP_ID;
                 }
 
                 if (btn.Name == "DevUpgrade4")
                 {
                     SelDeviceID = startIndex + 4;
                     if (DevAppId[3] == 2)
-                        XCoreData.coreData.APP_ID = 35;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP104_APP_ID;
                     if (DevAppId[3] == 3)
-                        XCoreData.coreData.APP_ID = 36;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP204_APP_ID;
                     if (DevAppId[3] == 4)
-                        XCoreData.coreData.APP_ID = 37;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP102LCD_APP_ID;
                     if (DevAppId[3] == 5)
-                        XCoreData.coreData.APP_ID = 38;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP104LCD_APP_ID;
                     if (DevAppId[3] == 6)
-                        XCoreData.coreData.APP_ID = 39;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP204LCD_APP_ID;
                 }
 
                 if (btn.Name == "DevUpgrade5")
                 {
                     SelDeviceID = startIndex + 5;
                     if (DevAppId[4] == 2)
-                        XCoreData.coreData.APP_ID = 35;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP104_APP_ID;
                     if (DevAppId[4] == 3)
-                        XCoreData.coreData.APP_ID = 36;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP204_APP_ID;
                     if (DevAppId[4] == 4)
-                        XCoreData.coreData.APP_ID = 37;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP102LCD_APP_ID;
                     if (DevAppId[4] == 5)
-                        XCoreData.coreData.APP_ID = 38;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP104LCD_APP_ID;
                     if (DevAppId[4] == 6)
-                        XCoreData.coreData.APP_ID = 39;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP204LCD_APP_ID;
                 }
 
                 if (btn.Name == "DevUpgrade6")
                 {
                     SelDeviceID = startIndex + 6;
                     if (DevAppId[5] == 2)
-                        XCoreData.coreData.APP_ID = 35;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP104_APP_ID;
                     if (DevAppId[5] == 3)
-                        XCoreData.coreData.APP_ID = 36;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP204_APP_ID;
                     if (DevAppId[5] == 4)
-                        XCoreData.coreData.APP_ID = 37;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP102LCD_APP_ID;
                     if (DevAppId[5] == 5)
-                        XCoreData.coreData.APP_ID = 38;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP104LCD_APP_ID;
                     if (DevAppId[5] == 6)
-                        XCoreData.coreData.APP_ID = 39;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP204LCD_APP_ID;
                 }
 
                 if (btn.Name == "DevUpgrade7")
                 {
                     SelDeviceID = startIndex + 7;
                     if (DevAppId[6] == 2)
-                        XCoreData.coreData.APP_ID = 35;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP104_APP_ID;
                     if (DevAppId[6] == 3)
-                        XCoreData.coreData.APP_ID = 36;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP204_APP_ID;
                     if (DevAppId[6] == 4)
-                        XCoreData.coreData.APP_ID = 37;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP102LCD_APP_ID;
                     if (DevAppId[6] == 5)
-                        XCoreData.coreData.APP_ID = 38;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP104LCD_APP_ID;
                     if (DevAppId[6] == 6)
-                        XCoreData.coreData.APP_ID = 39;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP204LCD_APP_ID;
                 }
 
                 if (btn.Name == "DevUpgrade8")
                 {
                     SelDeviceID = startIndex + 8;
                     if (DevAppId[7] == 2)
-                        XCoreData.coreData.APP_ID = 35;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP104_APP_ID;
                     if (DevAppId[7] == 3)
-                        XCoreData.coreData.APP_ID = 36;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP204_APP_ID;
                     if (DevAppId[7] == 4)
-                        XCoreData.coreData.APP_ID = 37;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP102LCD_APP_ID;
                     if (DevAppId[7] == 5)
-                        XCoreData.coreData.APP_ID = 38;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP104LCD_APP_ID;
                     if (DevAppId[7] == 6)
-                        XCoreData.coreData.APP_ID = 39;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP204LCD_APP_ID;
                 }
 
                 if (btn.Name == "DevUpgrade9")
                 {
                     SelDeviceID = startIndex + 9;
                     if (DevAppId[8] == 2)
-                        XCoreData.coreData.APP_ID = 35;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP104_APP_ID;
                     if (DevAppId[8] == 3)
-                        XCoreData.coreData.APP_ID = 36;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP204_APP_ID;
                     if (DevAppId[8] == 4)
-                        XCoreData.coreData.APP_ID = 37;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP102LCD_APP_ID;
                     if (DevAppId[8] == 5)
-                        XCoreData.coreData.APP_ID = 38;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP104LCD_APP_ID;
                     if (DevAppId[8] == 6)
-                        XCoreData.coreData.APP_ID = 39;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP204LCD_APP_ID;
                 }
 
                 if (btn.Name == "DevUpgrade10")
                 {
                     SelDeviceID = startIndex + 10;
                     if (DevAppId[9] == 2)
-                        XCoreData.coreData.APP_ID = 35;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP104_APP_ID;
                     if (DevAppId[9] == 3)
-                        XCoreData.coreData.APP_ID = 36;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP204_APP_ID;
                     if (DevAppId[9] == 4)
-                        XCoreData.coreData.APP_ID = 37;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP102LCD_APP_ID;
                     if (DevAppId[9] == 5)
-                        XCoreData.coreData.APP_ID = 38;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP104LCD_APP_ID;
                     if (DevAppId[9] == 6)
-                        XCoreData.coreData.APP_ID = 39;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP204LCD_APP_ID;
                 }
 
                 if (btn.Name == "DevUpgrade11")
                 {
                     SelDeviceID = startIndex + 11;
                     if (DevAppId[10] == 2)
-                        XCoreData.coreData.APP_ID = 35;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP104_APP_ID;
                     if (DevAppId[10] == 3)
-                        XCoreData.coreData.APP_ID = 36;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP204_APP_ID;
                     if (DevAppId[10] == 4)
-                        XCoreData.coreData.APP_ID = 37;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP102LCD_APP_ID;
                     if (DevAppId[10] == 5)
-                        XCoreData.coreData.APP_ID = 38;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP104LCD_APP_ID;
                     if (DevAppId[10] == 6)
-                        XCoreData.coreData.APP_ID = 39;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP204LCD_APP_ID;
                 }
 
                 if (btn.Name == "DevUpgrade12")
                 {
                     SelDeviceID = startIndex + 12;
                     if (DevAppId[11] == 2)
-                        XCoreData.coreData.APP_ID = 35;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP104_APP_ID;
                     if (DevAppId[11] == 3)
-                        XCoreData.coreData.APP_ID = 36;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP204_APP_ID;
                     if (DevAppId[11] == 4)
-                        XCoreData.coreData.APP_ID = 37;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP102LCD_APP_ID;
                     if (DevAppId[11] == 5)
-                        XCoreData.coreData.APP_ID = 38;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP104LCD_APP_ID;
                     if (DevAppId[11] == 6)
-                        XCoreData.coreData.APP_ID = 39;
+                        XCoreData.coreData.APP_ID = FinalConst.LA_AMP204LCD_APP_ID;
                 }
 
 
