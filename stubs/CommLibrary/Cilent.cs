@@ -1,4 +1,4 @@
-// A small working replacement for the outside library CommLibrary, written from 005_MatrixUpdate's
+// A small working replacement for the outside library CommLibrary, written from MatrixUpdate's
 // calls: the main link to a hub, over TCP (NetCilent) or a serial port (ComCilent).
 using System;
 using System.IO.Ports;

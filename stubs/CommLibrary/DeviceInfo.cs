@@ -1,4 +1,4 @@
-// A small working replacement for the outside library CommLibrary, written from 005_MatrixUpdate's
+// A small working replacement for the outside library CommLibrary, written from MatrixUpdate's
 // calls: the device and router records that the scan and the status replies fill.
 using System.Text;
 

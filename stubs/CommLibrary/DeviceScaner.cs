@@ -1,4 +1,4 @@
-// A small working replacement for the outside library CommLibrary, written from 005_MatrixUpdate's
+// A small working replacement for the outside library CommLibrary, written from MatrixUpdate's
 // calls: finds hubs. It sends the program's probe frame (01 20 03 ..., as MainWindow sends it to a
 // hub) by UDP to the subnet broadcast of the chosen card, reports every address that answers with
 // a frame of that header, then lists the serial ports.

@@ -1,4 +1,4 @@
-// A small working replacement for the outside library CommLibrary, written from 005_MatrixUpdate's
+// A small working replacement for the outside library CommLibrary, written from MatrixUpdate's
 // calls: window messages between the program's windows. A receiver is registered by its class
 // name; SendMessage runs its handler synchronously on the thread that created it.
 using System;

@@ -1,4 +1,4 @@
-// A small working replacement for the outside library CommLibrary, written from 005_MatrixUpdate's
+// A small working replacement for the outside library CommLibrary, written from MatrixUpdate's
 // calls: a count-down clock. 005 builds it and listens to it but never starts it, so only the
 // members it uses stand here.
 using System;

@@ -1,4 +1,4 @@
-// A small working replacement for the outside library CommLibrary, written from 005_MatrixUpdate's
+// A small working replacement for the outside library CommLibrary, written from MatrixUpdate's
 // calls: addresses, subnets, text helpers, the INI settings file and binary files.
 using System;
 using System.Collections.Generic;
