@@ -698,12 +698,9 @@ namespace WindowsFormsDSP
                     for (int k = 0; k < len; k++)
                     {
                         double val = area.GetParameter((((uint)rcd.page) << 16) + (uint)(rcd.addr + k));
-                        for (int j = 0; j < devMax; j++)
-                        {
-                            // The pre-stage holds one part per channel shared by every chip, so
-                            // the coefficient read for channel i goes to that channel's part.
-                            modePara.OutPrePart[i].fir.HnDsp[k] = val;
-                        }
+                        // The pre-stage holds one part per channel shared by every chip, so the
+                        // coefficient read for channel i goes to that channel's part.
+                        modePara.OutPrePart[i].fir.HnDsp[k] = val;
                     }
                 }
             }
