@@ -1102,8 +1102,8 @@ namespace WindowsFormsDSP
 			case 4:
 				if (write)
 				{
-					// peak.volt is an integer. Adding 0.4 before truncating rounds 12.6 up to 13
-					// and 12.5 down to 12.
+					// The voltage is stored in whole volts. Adding 0.4 before truncating rounds
+					// 12.6 up to 13 and 12.5 down to 12.
 					outPara.peak.volt = (int)(val + 0.4);
 				}
 				return outPara.peak.volt;
