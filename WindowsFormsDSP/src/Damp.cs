@@ -138,7 +138,7 @@ namespace WindowsFormsDSP
         }
 
         public override int GetHashCode() {
-            return (enable << 24) ^ (rstc == 0 ? 0 : rstc.GetHashCode());
+            return (enable << 24) ^ rstc.GetHashCode();
         }
     }
 }

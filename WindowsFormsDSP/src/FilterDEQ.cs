@@ -234,22 +234,16 @@ namespace WindowsFormsDSP
             {
                 int h = code.GetHashCode();
                 h = h * 31 + enable.GetHashCode();
-                h = h * 31 + HashOf(q);
-                h = h * 31 + HashOf(f0);
-                h = h * 31 + HashOf(gain);
-                h = h * 31 + HashOf(slope);
-                h = h * 31 + HashOf(threshold);
-                h = h * 31 + HashOf(ratio);
-                h = h * 31 + HashOf(atck);
-                h = h * 31 + HashOf(rels);
+                h = h * 31 + q.GetHashCode();
+                h = h * 31 + f0.GetHashCode();
+                h = h * 31 + gain.GetHashCode();
+                h = h * 31 + slope.GetHashCode();
+                h = h * 31 + threshold.GetHashCode();
+                h = h * 31 + ratio.GetHashCode();
+                h = h * 31 + atck.GetHashCode();
+                h = h * 31 + rels.GetHashCode();
                 return h;
             }
-        }
-
-        private static int HashOf(float v)
-        {
-            // 0 and -0 compare equal, so they must hash alike.
-            return v == 0 ? 0 : v.GetHashCode();
         }
 
         public override void Reset()

@@ -346,10 +346,10 @@ namespace WindowsFormsDSP
             unchecked
             {
                 int h = this.code.GetHashCode() * 31 + this.enable.GetHashCode();
-                h = h * 31 + (this.f0 == 0 ? 0 : this.f0.GetHashCode());
-                h = h * 31 + (this.slope == 0 ? 0 : this.slope.GetHashCode());
-                h = h * 31 + (this.q == 0 ? 0 : this.q.GetHashCode());
-                h = h * 31 + (this.gain == 0 ? 0 : this.gain.GetHashCode());
+                h = h * 31 + this.f0.GetHashCode();
+                h = h * 31 + this.slope.GetHashCode();
+                h = h * 31 + this.q.GetHashCode();
+                h = h * 31 + this.gain.GetHashCode();
                 return h;
             }
         }

@@ -226,16 +226,12 @@ namespace WindowsFormsDSP
             unchecked
             {
                 int h = enable;
-                h = h * 31 + FloatHash(powr);
-                h = h * 31 + FloatHash(atck);
-                h = h * 31 + FloatHash(rels);
-                h = h * 31 + FloatHash(hold);
+                h = h * 31 + powr.GetHashCode();
+                h = h * 31 + atck.GetHashCode();
+                h = h * 31 + rels.GetHashCode();
+                h = h * 31 + hold.GetHashCode();
                 return h;
             }
-        }
-        private static int FloatHash(float v)
-        {
-            return v == 0f ? 0 : v.GetHashCode();
         }
     }
 }
