@@ -115,6 +115,17 @@ namespace Tests
         }
 
         [Fact]
+        public void CacheWriteCarriesTheCacheBytes()
+        {
+            for (int i = 0; i < 64; i++)
+                prod.paraArea.cache[i] = (byte)(i + 1);
+            PackDspd.NewPackCache(prod, 0x10, 16, OpCode.Writ);
+            Order o = Receive().Orders.Single();
+            Assert.Equal(PackDspd.AddrCache + 0x10, o.opAddr);
+            Assert.Equal(prod.paraArea.cache.Skip(0x10).Take(16), o.data);
+        }
+
+        [Fact]
         public void ReplyWithOtherOrderEndsInError()
         {
             Pack pack = PackDspd.NewPackStatus(prod)[0];

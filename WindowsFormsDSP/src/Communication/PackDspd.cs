@@ -654,7 +654,7 @@ namespace WindowsFormsDSP.Communication
                 if (op == OpCode.Writ)
                 {
                     byte[] writData = new byte[sendNum];
-                    Array.Copy(prod.paraArea.arry, offset + pos, writData, 0, sendNum);
+                    Array.Copy(prod.paraArea.cache, offset + pos, writData, 0, sendNum);
                     comms.AddRange(writData);
                 }
                 pos += sendNum;
