@@ -13,8 +13,8 @@ namespace WindowsFormsDSP.Communication
     public class PackListUDP_Radio : PackList
     {
         /// <summary>
-        /// Packs already sent that are still collecting replies; touched by the sender thread and
-        /// by PackConvey without a lock.
+        /// Packs already sent that are still collecting replies; the sender thread and PackConvey
+        /// touch it under packLocker.
         /// </summary>
         protected List<Pack> packSent = new List<Pack>();
 
@@ -274,9 +274,12 @@ namespace WindowsFormsDSP.Communication
                 // comes.
                 AutoEvent.WaitOne(waitTime);
                 tick = TimeMs.Get();
-                if (SentPackTryScan(ref waitTime) > 0)
+                lock (packLocker)
                 {
-                    tick_action = tick;
+                    if (SentPackTryScan(ref waitTime) > 0)
+                    {
+                        tick_action = tick;
+                    }
                 }
 
             } while (list.Count != 0 || (tick - tick_action) <= 30000);
@@ -301,7 +304,11 @@ namespace WindowsFormsDSP.Communication
             }
 
             //UDP传送，包不按顺序//UDP_
-            Pack p = this.packSent.Find(a => a.sendPart.UID == part.UID);
+            Pack p;
+            lock (packLocker)
+            {
+                p = this.packSent.Find(a => a.sendPart.UID == part.UID);
+            }
             if (p == null) return;
             // ScanBuild collects every device reply on one pack and restarts its 100 ms window on
             // each reply.
