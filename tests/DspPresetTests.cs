@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using WindowsFormsDSP;
+using WindowsFormsDSP.Communication;
 using Xunit;
 
 namespace Tests
@@ -101,6 +102,61 @@ namespace Tests
             finally
             {
                 File.Delete(file);
+            }
+        }
+
+        /// <summary>
+        /// A DSP-D whose cache another controller edits before each answer, so its cache checksum
+        /// never matches the cache read after it; it refuses a fifth read of the cache.
+        /// </summary>
+        class EditedCacheHelper : LoopHelper
+        {
+            public readonly ProductDspd Device = new ProductDspd { id = 1 };
+            public int Reads;
+            public EditedCacheHelper() : base("edited") { }
+            public override Pack AddPack(PackAdd op, Pack p)
+            {
+                Order o = p.sendPart.Orders[0];
+                if (o.opCode == (byte)OpCode.Read && o.opAddr == PackDspd.AddrCache && ++Reads > 4) return null;
+                Device.paraArea.cache[0]++;
+                Pack ask = new Pack { product = Device, sendPart = p.sendPart };
+                ask.ResponseAskdata();
+                p.SetResData(ask.respPart);
+                return p;
+            }
+        }
+
+        [Fact]
+        public void CacheReadGivesUpAfterTwoReads()
+        {
+            Rig.Devices();
+            EditedCacheHelper helper = new EditedCacheHelper();
+            PublicVar.devices.list.Add(helper);
+            int shown = 0;
+            try
+            {
+                ProductDspd pd = new ProductDspd { id = 1, io = helper.Address, EntityState = EntityState.Remote };
+                PresetOpearDspd op = new PresetOpearDspd();
+                op.Init(pd, 0, ParaOpCode.PCRead, null, null);
+                using (System.Windows.Forms.Timer t = new System.Windows.Forms.Timer { Interval = 50 })
+                {
+                    t.Tick += (s, e) =>
+                    {
+                        foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
+                        {
+                            shown++;
+                            f.Close();
+                        }
+                    };
+                    t.Start();
+                    op.PresetOpearAll();
+                }
+                Assert.Equal(2, helper.Reads);
+                Assert.Equal(1, shown);
+            }
+            finally
+            {
+                PublicVar.devices.list.Remove(helper);
             }
         }
 

@@ -360,9 +360,12 @@ namespace WindowsFormsDSP.Communication
             int num = 0;
             while (CRC.CRC16_1021(0, pd.paraArea.cache, 0, DspdParaArea.Table.para.length) != rcrc)
             {
+                // After three checks and two reads the cache is given up: CacheSuc stays false,
+                // so ParaUpData keeps the preset data.
                 if (num++ >= 2)
                 {
                     MessageBox.Show("缓存数据读失败!\n请重新载入预设");
+                    return false;
                 }
                 pks = PackDspd.NewPackCache(pd, 0, (ushort)DspdParaArea.Table.para.length, OpCode.Read);
                 if (Wait(pks))
@@ -580,6 +583,7 @@ namespace WindowsFormsDSP.Communication
 
                                         pks = PackDspd.NewPackSavePreset(pd, n, 0);
                                         while (pks[pks.Count - 1].Status != PackStatus.EndResponse) { Thread.Sleep(10); }
+                                        if (n == pd.state.preset) { flagRes = true; }
                                     }
                                 }
                             }
