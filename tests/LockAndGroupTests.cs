@@ -74,8 +74,10 @@ namespace Tests
                     Rig.Call(f, "BtnSetPassword_Click", null, EventArgs.Empty);
                 }
                 Rig.Field<System.Collections.Generic.List<CheckBox>>(f, "listCb")[2].Checked = true;
+                Rig.Field<System.Collections.Generic.List<CheckBox>>(f, "listCb")[1].Checked = true;
                 Rig.Call(f, "BtnOk_Click", null, EventArgs.Empty);
                 Assert.True(r.Dev.paraArea.locked.Key);
+                Assert.Equal(new[] { true, false }, new[] { r.Dev.paraArea.locked.GetIntEQ(0), r.Dev.paraArea.locked.GetIntEQ(1) });
                 Assert.Equal(Crc("secret"), r.Dev.paraArea.locked.pwcrc);
                 Assert.Equal(new[] { true, false }, new[] { r.Dev.paraArea.locked.GetOutEQ(0), r.Dev.paraArea.locked.GetOutEQ(1) });
                 FuncPageGroup eq = r.Group("groupOutPEQ");

@@ -230,6 +230,11 @@ namespace WindowsFormsDSP
 					checkBox.Text = Resource.IntputSignal;
 					flag2 = true;
 				}
+				if (num2 == 1 && num < this.modePara.CountIntMid)
+				{
+					checkBox.Checked = this.lockedValue.GetIntEQ(num);
+					checkBox.Visible = true;
+				}
 				if (num2 == 2 && num < this.modePara.CountOutPut)
 				{
 					checkBox.Checked = this.lockedValue.GetOutEQ(num);
