@@ -179,6 +179,29 @@ namespace Tests
             }
         }
 
+        class ClickBottom : PanelBottom
+        {
+            public bool Grabbed { get { return SliderMoved; } }
+            public void Down(int x, int y) { OnMouseDown(Left(x, y)); }
+        }
+
+        [Fact]
+        public void PanelBottomThumbStandsWhereATrackClickPutIt()
+        {
+            ClickBottom p = new ClickBottom { Size = new Size(600, 80), Text = new[] { "Off", "On" } };
+            using (Host(p))
+            {
+                p.Refresh();
+                // The track runs from x 240 to 550: a click at its right end takes the last step,
+                // and the thumb drawn there is grabbed by the next press.
+                p.Down(550, 50);
+                Assert.Equal(1, p.Value);
+                p.Refresh();
+                p.Down(550, 44);
+                Assert.True(p.Grabbed);
+            }
+        }
+
         [Fact]
         public void PanelFilterMakesButtonsAndReportsTheirIndex()
         {

@@ -299,9 +299,10 @@ namespace SyveTro
             g.FillPath(background, path);
             g.DrawPath(new Pen(Color.FromArgb(200, 200, 200), 1), path);
 
-            // count is the number of gaps between labels, at least 2. With no labels, or two or
-            // fewer, the track still gets two gaps and no inner ticks.
-            int count = Text == null || Text.Length <= 2 ? 2 : Text.Length - 1;
+            // count is the number of gaps between labels, as the mouse handlers count them. With
+            // no label or one, the track still gets two gaps; two or fewer labels give no inner
+            // ticks.
+            int count = Text == null || Text.Length < 2 ? 2 : Text.Length - 1;
             if (Text != null && Text.Length > 2)
             {
                 brush = new SolidBrush(Color.FromArgb(170, 170, 170));
