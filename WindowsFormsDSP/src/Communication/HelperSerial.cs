@@ -238,10 +238,11 @@ public class HelperSerial : HelperBase
             }
         }
 
-        // Only bytes actually read are forwarded; a read failure gives n = 0 and forwards nothing.
+        // Only bytes actually read are forwarded; a read failure gives n = 0 and forwards nothing,
+        // as do bytes that come before Start has made the pack list.
         if(n > 0)
         {
-            packList.DataReceived(bufferData);
+            packList?.DataReceived(bufferData);
         }
     }
 }
